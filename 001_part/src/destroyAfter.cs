@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Removes its object once timeBeforeDestruct seconds have passed after Start.
+/// </summary>
+public class destroyAfter : MonoBehaviour {
+    public float timeBeforeDestruct = 0.5f;
+    private float timer;
+
+	// Use this for initialization
+	void Start () {
+        timer = Time.time;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if (Time.time - timer > timeBeforeDestruct)
+            Destroy(gameObject);
+	}
+}
