@@ -41,6 +41,7 @@ public partial class levelManager : MonoBehaviour
 		// Kept across scene loads, so bonus stock, lives and difficulty carry from menus into
 		// worlds and bosses.
 		DontDestroyOnLoad(this);
+		blockList = (Resources.Load ("levels") as TextAsset).text;
 		loadLevelFile ();
 
 		//bonus
@@ -73,6 +74,10 @@ public partial class levelManager : MonoBehaviour
 	}
 
 	void unlockFreemium() {
+		if (InAppBilling.isPurchased (listProducts [0])) {
+			PlayerPrefs.SetString ("FreemiumBuy", "true");
+			isBuyingFreemium = false;
+		}
 	}
 
 	void Update ()
@@ -103,12 +108,12 @@ public partial class levelManager : MonoBehaviour
 					}
 				}
 			} if ((int)availableBonuses [bonus.bonusName.multiball] > 0) {
-				// Multiball has no activeBonuses check, so holding the key spends one charge per
-				// frame until the stock reaches zero.
 				if (Input.GetKey (KeyCode.Alpha2) || Input.GetKey (KeyCode.JoystickButton2)) {
-					addBonus (multiball.GetComponent<bonus> ());
-					removeAvailableBonus (bonus.bonusName.multiball);
-					tuto.tryAddTuto (enumTuto.Multiball);
+					if (!activeBonuses.ContainsKey (bonus.bonusName.multiball)) {
+						addBonus (multiball.GetComponent<bonus> ());
+						removeAvailableBonus (bonus.bonusName.multiball);
+						tuto.tryAddTuto (enumTuto.Multiball);
+					}
 				}
 			} if ((int)availableBonuses [bonus.bonusName.electric] > 0) {
 				if (Input.GetKey (KeyCode.Alpha1) || Input.GetKey (KeyCode.JoystickButton5)) {
@@ -127,7 +132,9 @@ public partial class levelManager : MonoBehaviour
 					}
 				}
 			}
-			tuto.DisplayTutoList ();
+			// A queued panel shows once the one on screen is closed (closing ends the semi-pause).
+			if (!semiPaused)
+				tuto.DisplayTutoList ();
 			if (bonusActivated) {
 				checkBonuses ();
 			}

@@ -523,13 +523,13 @@ public class menu : MonoBehaviour
 		
 		if(splash==null && !lvlMng.splashDisplayed)
 		{
-			splash=lvlMng.microidsSplash;
+			splash=lvlMng.lorvevikSplash;
 		}
-		else if(splash==lvlMng.microidsSplash)
+		else if(splash==lvlMng.lorvevikSplash)
 		{
-			splash=lvlMng.dduoSplash;
+			splash=lvlMng.norrarioSplash;
 		}
-		else if(splash==lvlMng.dduoSplash)
+		else if(splash==lvlMng.norrarioSplash)
 		{
 			lvlMng.splashDisplayed=true;
 			splashFadeTimer = Time.time;
@@ -542,11 +542,11 @@ public class menu : MonoBehaviour
 			// again, which advances to the next video.
 			Hashtable args = new Hashtable();
 			args.Add("oncomplete", "endSplash");
-			if(splash==lvlMng.microidsSplash)
+			if(splash==lvlMng.lorvevikSplash)
 			{
 				// The first video runs for 11 s and the second for 3 s.
 				args.Add("time", 11);
-				sounds.PlayMicroidSplash();
+				sounds.PlayLorveVikplash();
 			}
 			else
 			{

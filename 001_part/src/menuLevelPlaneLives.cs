@@ -21,11 +21,11 @@ public class menuLevelPlaneLives : MonoBehaviour {
 	}
 	void OnMouseDown() {
 		if (levelNum < 1000) {
-			if (PlayerData.isLevelUnlocked(levelNum)) {
+			if (PlayerData.isLevelUnlocked((lvlManager.getWorld()-1)*10+levelNum)) {
 				lvlManager.loadLevel(levelNum);
 			}
 			else {
-				Debug.Log("Not activated : "+PlayerData.progression[levelNum]);
+				Debug.Log("Not activated : "+PlayerData.progression[(lvlManager.getWorld()-1)*10+levelNum]);
 			}
 		}
 		else {
