@@ -86,9 +86,9 @@ public static class Commands
 	{
 		string s = c.GetType().Name + (c.enabled ? "" : " (disabled)");
 		for (Type t = c.GetType(); t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
-			foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{
-				object v = f.GetValue(c);
+				object v = f.IsLiteral ? null : f.GetValue(c);
 				if (v is IDictionary)
 				{
 					string entries = "";

@@ -136,6 +136,7 @@ public static class Scenes
 		art(sounds);
 		foreach (string source in new[] { "SoundAmbianceSource", "SoundFXSource", "SoundEnemies" })
 			make(source, sound, Vector3.zero).AddComponent<AudioSource>();
+		GameObject.Find("SoundAmbianceSource").GetComponent<AudioSource>().loop = true;
 
 		GameObject manager = make("levelManager");
 		manager.tag = "levelManager";
@@ -176,7 +177,9 @@ public static class Scenes
 		lm.shockWave = bonusKind(bonus.bonusName.shockWave, 2);
 		popEffect = effect("popEffect", 1.5f);
 		forcefield = look(asset("forcefield", "Untagged"));
+		// Set under the boss while it aims, so it has an Animation like the boss's other children.
 		lazzersPreparation = effect("lazzersPreparation", 1);
+		lazzersPreparation.AddComponent<Animation>();
 		lazzers = effect("lazzers", 1);
 		lazzers.AddComponent<Collider>().isTrigger = true;
 		lazzers.tag = "lazzer";
@@ -249,6 +252,8 @@ public static class Scenes
 		}
 		foreach (int v in new[] { 4, 7, 16, 18 })
 			c[v].tag = "wall";
+		// Solid, so that only the grid holds the player back and an electric player walks through.
+		c[7].collider.isTrigger = false;
 		c[6].AddComponent<deathTrap>().deathBall = false;
 		c[8].tag = c[9].tag = "deathBlock";
 		c[8].AddComponent<deathBlock>();
@@ -321,7 +326,7 @@ public static class Scenes
 		body.tag = "boss";
 		body.AddComponent<Rigidbody>();
 		GameObject mesh = make("Boss", body, Vector3.zero);
-		clips(mesh, "activate", "idle", "walk", "degats", "destruction", "laser", "levite", "invocation");
+		clips(mesh, "activate", "idle", "walk", "degats", "destruction", "laser", "levite", "invocation").GetClip("invocation").length = 10;
 		look(make("bosstitan", mesh, Vector3.zero));
 		bosstextures skins = body.AddComponent<bosstextures>();
 		skins.textures = new Texture2D[8];
@@ -364,7 +369,10 @@ public static class Scenes
 			((boss6)b).blockToPop = popped;
 		}
 		if (n == 7)
+		{
 			((boss7)b).flyEffect = effect("flyEffect", 100);
+			((boss7)b).flyEffect.AddComponent<Animation>();
+		}
 		if (n == 8)
 		{
 			boss8 first = (boss8)b;

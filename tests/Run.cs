@@ -54,11 +54,17 @@ public class Run
 	/// <summary>From the start to the title screen.</summary>
 	public Run Title() { Do("seconds 15"); return this; }
 
-	/// <summary>Level n of world w started as its tile does, with the tutorial panels closed.</summary>
+	/// <summary>
+	/// Level n of world w (1000: the boss) started as its tile starts it, once the level before has
+	/// been won with 9 lives, with the tutorial panels closed.
+	/// </summary>
 	public Run Level(int world, int n, bool hard = false)
 	{
 		Title();
 		Manager.SendMessage(hard ? "setDifficultyHard" : "setDifficultyEasy");
+		int before = n == 1000 ? world * 10 : (world - 1) * 10 + n - 1;
+		if (before > 0)
+			PlayerData.setScoreLevel(before, 20, 1, 9);
 		Manager.setWorld(world);
 		Manager.loadLevel(n);
 		Do("frames 3");
@@ -66,6 +72,7 @@ public class Run
 			Do("key Escape\nframes 3");
 		return ClosePanels();
 	}
+	public Run Boss(int b) { return Level(b, 1000); }
 
 	public Run ClosePanels()
 	{

@@ -86,11 +86,11 @@ public class MeshParticleRendererMT : MonoBehaviour
 		}
 		
 		CleanUpMesh ();
-		// Gives the worker a moment to see stopThread before it is aborted.
+		// Gives the worker a moment to see stopThread; .NET has no Thread.Abort, so it is waited for.
 		Thread.Sleep (1);
 		
 		if (thread != null) {
-			thread.Abort ();
+			thread.Join ();
 		}
 		
 		thread = null;

@@ -479,7 +479,6 @@ public class PlayerData : MonoBehaviour
             progressionBosses[i] = 0;
             EncryptedPlayerPrefs.SetFloat("boss" + i + "score", progressionBosses[i]);
         }
-        Application.LoadLevel("Menus");
         // Clearing the flag lets init run again, which unlocks level 1 and resets first-level
         // lives over the zeros just written.
         initialized = false;

@@ -118,7 +118,7 @@ public class TutoManager : MonoBehaviour {
 				{//Arrow left pressed
 					// Adding the count before the modulo keeps the index non-negative: with 6
 					// values, index 0 goes to (0 + 6 - 1) % 6 = 5.
-					displayWindowIndex = (displayWindowIndex + System.Enum.GetValues (typeof(enumTuto)).Length - 1) % System.Enum.GetValues (typeof(enumTuto)).Length;
+					displayWindowIndex = (displayWindowIndex + (int)enumTuto.LENGTH - 1) % (int)enumTuto.LENGTH;
 					displayTexture = Resources.Load(pathRoot + ((enumTuto)displayWindowIndex).ToString()) as Texture2D;
 				}
         }

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public class Texture : Object { }
 	public class Texture2D : Texture { public Texture2D(int width, int height) { } }
 	public class Font : Object { }
-	public class AudioClip : Object { }
+	public class AudioClip : Object { public float length = 1; }
 
 	public class MovieTexture : Texture
 	{
@@ -231,22 +231,27 @@ namespace UnityEngine
 		public override string ToString() { return "Animation " + (isPlaying ? "playing " + current : "still"); }
 	}
 
-	/// <summary>Play and PlayOneShot report the clip; isPlaying holds from Play until Pause or Stop.</summary>
+	/// <summary>Play and PlayOneShot report the clip; a played clip plays for its length, or until Pause or Stop when looping.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1, time;
-		[NonSerialized] public bool isPlaying;
+		public bool loop;
+		[NonSerialized] bool playing;
+		[NonSerialized] float since;
+
+		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - since < clip.length); } }
 
 		public void Play()
 		{
-			isPlaying = true;
+			playing = true;
+			since = Time.time;
 			Engine.report("sound " + (clip == null ? "none" : clip.name) + (volume == 0 ? " (muted)" : ""));
 		}
 		public void PlayOneShot(AudioClip shot) { PlayOneShot(shot, 1); }
 		public void PlayOneShot(AudioClip shot, float volumeScale) { Engine.report("sound " + (shot == null ? "none" : shot.name) + (volume == 0 ? " (muted)" : "")); }
-		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; time = 0; }
+		public void Pause() { playing = false; }
+		public void Stop() { playing = false; time = 0; }
 		public override string ToString() { return "AudioSource " + (clip == null ? "none" : clip.name) + " volume " + volume + (isPlaying ? " playing" : ""); }
 	}
 

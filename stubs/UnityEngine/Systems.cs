@@ -109,14 +109,15 @@ namespace UnityEngine
 		/// <summary>This machine names no device language.</summary>
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Unknown; } }
 
-		/// <summary>The project's Assets folder, found above the running program.</summary>
+		/// <summary>The project's Assets folder, found above the running program or the working folder.</summary>
 		public static string dataPath
 		{
 			get
 			{
-				for (string d = AppContext.BaseDirectory; assets == null && d != null; d = Path.GetDirectoryName(d))
-					if (Directory.Exists(Path.Combine(d, "Assets", "Resources")))
-						assets = Path.Combine(d, "Assets");
+				foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+					for (string d = start; assets == null && d != null; d = Path.GetDirectoryName(d))
+						if (Directory.Exists(Path.Combine(d, "Assets", "Resources")))
+							assets = Path.Combine(d, "Assets");
 				return assets;
 			}
 		}
