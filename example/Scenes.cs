@@ -188,7 +188,7 @@ public static class Scenes
 		lm.enemyBlock = enemyPrefab;
 		lm.levels = new GameObject[80];
 		for (int n = 1; n <= 80; n++)
-			lm.levels[n - 1] = level(n, n > 30, n % 2 == 1);
+			lm.levels[n - 1] = level(n, n > 30, n % 2 == 0);
 		lm.bossLevels = new GameObject[8];
 		for (int b = 1; b <= 8; b++)
 			lm.bossLevels[b - 1] = level(1000 + b, false, false);
