@@ -254,6 +254,8 @@ public static class Scenes
 			c[v].tag = "wall";
 		// Solid, so that only the grid holds the player back and an electric player walks through.
 		c[7].collider.isTrigger = false;
+		// On boss levels a broken blue block comes back after 5 s; a red one stays broken.
+		c[1].GetComponent<block>().repop = 5;
 		c[6].AddComponent<deathTrap>().deathBall = false;
 		c[8].tag = c[9].tag = "deathBlock";
 		c[8].AddComponent<deathBlock>();
