@@ -13,6 +13,7 @@ public static class Program
 		while (!Engine.quit && (line = Console.ReadLine()) != null)
 			Commands.run(line, Console.Out);
 		// As the player ends, whatever the scripts still run stops with it.
+		Engine.stop();
 		Environment.Exit(0);
 	}
 }

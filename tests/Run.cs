@@ -28,6 +28,7 @@ public class Run
 	/// <summary>A new start of the player; give the prefs file of an earlier run to carry its progress.</summary>
 	public Run(string prefsFile = null)
 	{
+		Engine.stop();
 		foreach (var s in statics)
 			s.Key.SetValue(null, s.Value is ICollection ? Activator.CreateInstance(s.Value.GetType()) : s.Value);
 		prefs = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));

@@ -49,6 +49,9 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 		}
 
+		/// <summary>The player stops: what the game saved in PlayerPrefs reaches the file, as Unity does on quitting.</summary>
+		public static void stop() { PlayerPrefs.flush(); }
+
 		public static void scene(string name, int index, Action build) { scenes[name] = new KeyValuePair<int, Action>(index, build); }
 
 		/// <summary>Loads the scene with build index 0.</summary>
