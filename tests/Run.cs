@@ -30,7 +30,7 @@ public class Run
 	{
 		Engine.stop();
 		foreach (var s in statics)
-			s.Key.SetValue(null, s.Value is ICollection ? Activator.CreateInstance(s.Value.GetType()) : s.Value);
+			s.Key.SetValue(null, s.Value is IEnumerable && !(s.Value is string) ? Activator.CreateInstance(s.Value.GetType()) : s.Value);
 		prefs = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
 		Engine.reset();
