@@ -6,12 +6,6 @@ public class LevelTests
 	static Transform Find(string name) { return Engine.find(name).transform; }
 	static levelManager Manager { get { return Run.Manager; } }
 
-	static void BreakAll()
-	{
-		foreach (Transform t in GameObject.Find("BlocksToWin").transform)
-			t.GetComponent<block>().destroyBlock();
-	}
-
 	[Fact]
 	public void TheLevelsFileIsPlacedCellByCellUnderBlocksAndBlocksToWin()
 	{
@@ -205,7 +199,7 @@ public class LevelTests
 	public void AnEmptyBlocksToWinWinsSavesAndNextGoesOnToTheBossAfterTheTenth()
 	{
 		Run run = new Run().Level(1, 10, true);
-		BreakAll();
+		Run.BreakAll();
 		run.Do("frames 2");
 		Assert.True(Manager.won);
 		Assert.True(Camera.main.fieldOfView < 60);
@@ -221,14 +215,14 @@ public class LevelTests
 		Assert.Equal("boss1", Application.loadedLevelName);
 
 		run = new Run().Level(1, 4, true);
-		BreakAll();
+		Run.BreakAll();
 		run.Do("seconds 4\nclick 600 470\nframes 3");
 		Assert.Equal(4, Manager.getCurrentLevel().num);
 		Assert.False(Manager.won);
-		BreakAll();
+		Run.BreakAll();
 		run.Do("seconds 4\nclick 760 470\nframes 3");
 		Assert.Equal(5, Manager.getCurrentLevel().num);
-		BreakAll();
+		Run.BreakAll();
 		run.Do("seconds 4\nclick 460 470\nframes 3");
 		Assert.Equal("Menus", Application.loadedLevelName);
 		Assert.True(PlayerData.isLevelUnlocked(6));
@@ -251,7 +245,7 @@ public class LevelTests
 		Find("W1B3(Clone)").SendMessage("wait");
 		slow.Do("seconds 90");
 		slow.Do("seconds 3");
-		BreakAll();
+		Run.BreakAll();
 		slow.Do("seconds 3");
 		Assert.Equal(1, Manager.stars);
 	}

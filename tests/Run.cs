@@ -82,5 +82,12 @@ public class Run
 		return this;
 	}
 
+	/// <summary>Breaks every block a win needs, as the ball would.</summary>
+	public static void BreakAll()
+	{
+		foreach (Transform t in GameObject.Find("BlocksToWin").transform)
+			t.GetComponent<block>().destroyBlock();
+	}
+
 	public void NoErrors() { Assert.True(Engine.errors == 0, log.ToString()); }
 }

@@ -4,19 +4,13 @@ using Xunit;
 
 public class SaveTests
 {
-	static void BreakAll()
-	{
-		foreach (Transform t in GameObject.Find("BlocksToWin").transform)
-			t.GetComponent<block>().destroyBlock();
-	}
-
 	[Fact]
 	public void AWonLevelIsKeptPerModeAcrossARestartAndAlteredValuesReadAsUnset()
 	{
 		Run run = new Run().Level(1, 1, true);
 		GameObject.FindGameObjectWithTag("ball").SendMessage("wait");
 		run.Do("seconds 2");
-		BreakAll();
+		Run.BreakAll();
 		run.Do("seconds 4");
 		Assert.Equal(3, PlayerData.starsHM[1]);
 		Assert.Equal(9, PlayerData.livesHM[1]);

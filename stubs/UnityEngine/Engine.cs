@@ -50,7 +50,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The player stops: what the game saved in PlayerPrefs reaches the file, as Unity does on quitting.</summary>
-		public static void stop() { PlayerPrefs.flush(); }
+		public static void stop() { PlayerPrefs.Save(); }
 
 		public static void scene(string name, int index, Action build) { scenes[name] = new KeyValuePair<int, Action>(index, build); }
 
@@ -154,7 +154,7 @@ namespace UnityEngine
 					if (b.awoken && live(b))
 						send(b, "OnLevelWasLoaded", scenes[name].Key);
 			}
-			PlayerPrefs.flush();
+			PlayerPrefs.Save();
 		}
 
 		internal static AsyncOperation loadLater(string name)

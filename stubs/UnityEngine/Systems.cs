@@ -204,8 +204,11 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { set(key, value); }
 		static void set(string key, object value) { all[key] = value; dirty = true; }
 
+		/// <summary>Writes the file when something changed since it was last written.</summary>
 		public static void Save()
 		{
+			if (!dirty)
+				return;
 			List<string> lines = new List<string>();
 			foreach (var p in all)
 				lines.Add((p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + p.Key + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture));
@@ -214,7 +217,6 @@ namespace UnityEngine
 			File.WriteAllLines(file, lines);
 			dirty = false;
 		}
-		internal static void flush() { if (dirty) Save(); }
 		internal static void reset() { values = null; dirty = false; }
 	}
 
