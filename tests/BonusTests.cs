@@ -37,13 +37,13 @@ public class BonusTests
 	public void BonusesChangeWhatThePlayerTheBallsAndTheEnemiesDo()
 	{
 		Run run = new Run().Level(1, 9, true);
-		run.Do("seconds 1.3\nhold RightArrow\nframes 20\nrelease RightArrow");
-		Assert.True(Find("Player").position.x < 4.5f);
+		run.Do("seconds 1.3\nhold UpArrow\nframes 20\nrelease UpArrow");
+		Assert.True(Find("Player").position.z < 4);
 		run.Do("key Alpha1");
 		run.ClosePanels();
 		Assert.False(Engine.find("normal").activeSelf);
-		run.Do("hold RightArrow\nframes 20\nrelease RightArrow");
-		Assert.True(Find("Player").position.x > 6);
+		run.Do("hold UpArrow\nframes 15\nrelease UpArrow");
+		Assert.True(Find("Player").position.z > 5);
 
 		run.Do("key Alpha2");
 		run.ClosePanels();

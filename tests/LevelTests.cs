@@ -12,7 +12,7 @@ public class LevelTests
 		new Run().Level(1, 2);
 		level l = Manager.getCurrentLevel();
 		Assert.Equal(2, l.num);
-		Assert.Equal(new[] { 4, 18, 3, 2, 1 }, new[] { l.grid[0, 0], l.grid[5, 3], l.grid[6, 5], l.grid[4, 7], l.grid[2, 8] });
+		Assert.Equal(new[] { 4, 18, 3, 2, 1 }, new[] { l.grid[0, 0], l.grid[5, 3], l.grid[6, 4], l.grid[4, 7], l.grid[2, 8] });
 		Transform movable = Find("W1B18(Clone)");
 		Assert.Equal(new Vector3(5, 0, 3), movable.position);
 		Assert.Equal(new Vector2(5, 3), movable.GetComponent<block>().position);
