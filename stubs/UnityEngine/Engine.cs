@@ -38,7 +38,7 @@ namespace UnityEngine
 			public int frame;
 		}
 
-		public static void report(string line) { output.WriteLine(line); }
+		internal static void report(string line) { output.WriteLine(line); }
 
 		/// <summary>Forgets every object, scene, input, time and preference, as a new run of the player.</summary>
 		public static void reset()
@@ -80,7 +80,7 @@ namespace UnityEngine
 				frame();
 		}
 
-		public static void frame()
+		static void frame()
 		{
 			Input.beginFrame();
 			Time.advance();
