@@ -74,7 +74,7 @@ public static class Commands
 			output.WriteLine("no object " + name);
 			return false;
 		}
-		output.WriteLine(name + " at " + go.transform.position + (go.activeInHierarchy ? " active" : " inactive") + ", " + go.transform.childCount + " children");
+		output.WriteLine(name + " at " + go.transform.position + " turned " + go.transform.eulerAngles + (go.activeInHierarchy ? " active" : " inactive") + ", " + go.transform.childCount + " children");
 		foreach (Component c in go.GetComponents<Component>())
 			if (!(c is Transform))
 				output.WriteLine("  " + (c is MonoBehaviour ? script((MonoBehaviour)c) : c.ToString()));
