@@ -38,6 +38,15 @@ public static class Scenes
 	}
 	static GameObject make(string name) { return make(name, null, Vector3.zero); }
 
+	/// <summary>The camera Camera.main finds: tagged MainCamera, with a Camera.</summary>
+	static GameObject mainCamera(Vector3 position)
+	{
+		GameObject camera = make("Main Camera", null, position);
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		return camera;
+	}
+
 	static GameObject asset(string name, string tag)
 	{
 		GameObject go = Engine.prefab(name);
@@ -287,10 +296,8 @@ public static class Scenes
 
 	static GameObject playfield(Vector3 start)
 	{
-		GameObject camera = make("Main Camera", null, start + new Vector3(0, 15, -6));
-		camera.tag = "MainCamera";
+		GameObject camera = mainCamera(start + new Vector3(0, 15, -6));
 		camera.transform.rotation = Quaternion.Euler(68, 0, 0);
-		camera.AddComponent<Camera>();
 		camera.AddComponent<cameraControl>();
 		camera.AddComponent<CameraScrolling>();
 		make("Sky", null, new Vector3(0, 10, 0)).AddComponent<followAndLookCam>();
@@ -415,9 +422,7 @@ public static class Scenes
 
 	static void menus()
 	{
-		GameObject camera = make("Main Camera", null, new Vector3(0, 1, -10));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		mainCamera(new Vector3(0, 1, -10));
 		menu m = make("menu").AddComponent<menu>();
 		m.flags = new Texture2D[5];
 		m.changeCountry = true;
@@ -470,9 +475,7 @@ public static class Scenes
 
 	static void comic()
 	{
-		GameObject camera = make("Main Camera", null, new Vector3(0, 0, -10));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		GameObject camera = mainCamera(new Vector3(0, 0, -10));
 		bdViewerCam viewer = camera.AddComponent<bdViewerCam>();
 		viewer.pagesEN = new Texture2D[2];
 		viewer.pagesFR = new Texture2D[2];
@@ -489,9 +492,7 @@ public static class Scenes
 
 	static void credits()
 	{
-		GameObject camera = make("Main Camera", null, new Vector3(0, 0, -10));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		mainCamera(new Vector3(0, 0, -10));
 		GameObject roll = look(make("credits"));
 		// Turned so that moving back along its forward axis takes it up.
 		roll.transform.rotation = Quaternion.Euler(90, 0, 0);
