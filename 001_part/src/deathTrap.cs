@@ -27,8 +27,8 @@ public class deathTrap : MonoBehaviour
         }
     }
     /// <summary>
-    /// Also fires every physics step while inside, so lifeLost is charged again each step the
-    /// object stays in the trigger.
+    /// Also fires every physics step while inside; loseLife takes nothing while its red flash
+    /// runs, so lifeLost is charged again each second the object stays in the trigger.
     /// </summary>
     void OnTriggerStay(Collider other)
     {

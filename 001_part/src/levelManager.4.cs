@@ -10,9 +10,12 @@ public partial class levelManager : MonoBehaviour
 
 	/// <summary>
 	/// Takes lives and starts the red flash; Update calls death once none are left.
+	/// Contacts call it every step: no life is taken while the flash runs or once the level is over.
 	/// </summary>
 	public void loseLife(int lives)
 	{
+		if(over || (displayHurt && numberOfFlashes < 1))
+			return;
 		playerLives -= lives;
 		sounds.PlayloseLife();
 		GameObject player = GameObject.FindGameObjectWithTag("Player");
