@@ -312,7 +312,7 @@ public static class Scenes
 		player.tag = "Player";
 		// Its local x runs along world -z and its local y along world -x, as playerMoves expects.
 		player.transform.rotation = Quaternion.Euler(270, 90, 0);
-		player.transform.localScale = Vector3.one * 0.9f;
+		player.transform.localScale = Vector3.one;
 		player.AddComponent<CharacterController>();
 		playerControl control = player.AddComponent<playerControl>();
 		control.magnetForceEasy = 20;

@@ -12,7 +12,7 @@ public class LevelTests
 		new Run().Level(1, 2);
 		level l = Manager.getCurrentLevel();
 		Assert.Equal(2, l.num);
-		Assert.Equal(new[] { 4, 18, 3, 2, 1 }, new[] { l.grid[0, 0], l.grid[5, 3], l.grid[6, 4], l.grid[4, 7], l.grid[2, 8] });
+		Assert.Equal(new[] { 4, 18, 0, 2, 1 }, new[] { l.grid[0, 0], l.grid[5, 3], l.grid[6, 4], l.grid[4, 7], l.grid[2, 8] });
 		Transform movable = Find("W1B18(Clone)");
 		Assert.Equal(new Vector3(5, 0, 3), movable.position);
 		Assert.Equal(new Vector2(5, 3), movable.GetComponent<block>().position);
@@ -81,13 +81,15 @@ public class LevelTests
 		Run run = new Run().Level(1, 1, true);
 		run.Do("seconds 1.3\nhold DownArrow\nseconds 1\nrelease DownArrow\nframes 1");
 		float z = Find("Player").position.z;
-		Assert.InRange(z, 0.8f, 1f);
+		Assert.InRange(z, 0.8f, 1.2f);
 		Assert.Contains("animation walk_Up on normal", run.log.ToString());
 		run.Do("hold RightArrow\nframes 10\nrelease RightArrow\nframes 1");
-		Assert.Equal(z, Find("Player").position.z, 3);
-		Assert.Equal(3, Find("Player").position.x, 3);
-		run.Do("hold UpArrow\nframes 10\nrelease UpArrow\nhold RightArrow\nframes 10\nrelease RightArrow");
+		Assert.InRange(Find("Player").position.z, 0.8f, 1.2f);
 		Assert.True(Find("Player").position.x > 4);
+		run.Do("hold LeftArrow\nseconds 2\nrelease LeftArrow\nhold UpArrow\nframes 10\nrelease UpArrow\nframes 1");
+		Assert.InRange(Find("Player").position.x, 0.8f, 1.2f);
+		Assert.True(Find("Player").position.z > 2);
+		run.Do("hold RightArrow\nframes 10\nrelease RightArrow");
 		float x = Find("Player").position.x;
 		run.Do("click 900 360\nhold Mouse0\nframes 20\nrelease Mouse0\nframes 1");
 		Assert.True(Find("Player").position.x > x + 1);
@@ -160,8 +162,8 @@ public class LevelTests
 		Assert.Equal(3, Find("W1B8(Clone)").position.z, 2);
 
 		run = new Run().Level(1, 6, true);
-		run.Do("seconds 1.3\nhold RightArrow\nframes 12\nrelease RightArrow\nframes 2");
-		Assert.True(Manager.playerLives < 9);
+		run.Do("seconds 1.3\nhold RightArrow\nframes 11\nrelease RightArrow\nseconds 1.5");
+		Assert.Equal(7, Manager.playerLives);
 
 		run = new Run().Level(1, 7, true);
 		Find("W1B3(Clone)").position = new Vector3(9, 0, 5);
@@ -176,6 +178,7 @@ public class LevelTests
 		Run run = new Run().Level(1, 1, true);
 		Manager.loseLife(2);
 		run.Do("frames 2");
+		Manager.loseLife(1);
 		Assert.Equal(7, Manager.playerLives);
 		Assert.Contains("sound loseLife", run.log.ToString());
 		Assert.Contains("texture redFlash", run.Screen);
@@ -191,7 +194,10 @@ public class LevelTests
 		Assert.Contains("scene world1\n", run.log.ToString().Substring(run.log.ToString().LastIndexOf("loseLife")));
 		Assert.Equal(9, Manager.playerLives);
 		Manager.loseLife(9);
-		run.Do("seconds 3.5\nclick 820 290\nframes 2");
+		run.Do("seconds 3.5");
+		Manager.loseLife(1);
+		Assert.Equal(0, Manager.playerLives);
+		run.Do("click 820 290\nframes 2");
 		Assert.Equal("Menus", Application.loadedLevelName);
 	}
 

@@ -42,8 +42,8 @@ public class level : MonoBehaviour {
 
 	/// <summary>
 	/// Places the prefab of each cell at (x, 0, row). Blocks tagged "collidable" are the ones a win
-	/// needs: they go under BlocksToWin and are counted, the rest under Blocks. The player, the ball
-	/// and the bosses are then let go.
+	/// needs: they go under BlocksToWin and are counted, the rest under Blocks. The ball's cell is
+	/// air once it is placed. The player, the ball and the bosses are then let go.
 	/// </summary>
 	public void instanciateLevel (int[,] lines) {
 		grid = lines;
@@ -59,6 +59,8 @@ public class level : MonoBehaviour {
 				block scriptBlc = placed.GetComponent<block> ();
 				scriptBlc.position = new Vector2 (x, y);
 				scriptBlc.blockType = value;
+				if (placed.CompareTag ("ball"))
+					grid[x, y] = (int)enumType.air;
 				if (placed.CompareTag ("collidable")) {
 					placed.transform.parent = blocksToWin;
 					destroyableBlocks++;
