@@ -244,7 +244,7 @@ public class LevelTests
 			Find("W1B1(Clone)").GetComponent<block>().destroyBlock();
 			run.Do("seconds 1.3\nhold DownArrow\nseconds 1\nseconds 3");
 			Assert.True(Manager.won);
-			Assert.Equal(hard ? 1 : 3, Manager.stars);
+			Assert.Equal(0, Manager.stars);
 			Assert.Contains(hard ? "label \" x 6\"" : "label \" x 4\"", run.Screen);
 		}
 		Run slow = new Run().Level(1, 1, true);

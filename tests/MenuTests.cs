@@ -62,6 +62,7 @@ public class MenuTests
 		Assert.Same(Run.Get<Texts>("Texts-FR"), typeof(TutoManager).GetField("texts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<TutoManager>("TutoManager")));
 		run.Do("click 50 680\nclick 50 680\nclick 50 680");
 		Assert.Contains("label \"Jugar\"", run.Screen);
+		Assert.Same(Run.Get<Texts>("Texts-ES"), typeof(TutoManager).GetField("texts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<TutoManager>("TutoManager")));
 		run.Do("click 50 680");
 		Assert.Equal(0, PlayerData.language);
 		Assert.Contains("texture flags0", run.Screen);
@@ -72,6 +73,9 @@ public class MenuTests
 	{
 		Run run = new Run().Title();
 		PlayerData.setScoreLevel(1, 20, 2, 9);
+		PlayerData.isHardMode = true;
+		PlayerData.setScoreLevel(1, 20, 2, 9);
+		PlayerData.isHardMode = false;
 		run.Do("click 20 80\nclick 890 460");
 		Assert.True(PlayerData.isLevelUnlocked(2));
 		Assert.DoesNotContain("Erase your progress?", run.Screen);
@@ -84,6 +88,10 @@ public class MenuTests
 		run.Do("click 470 460");
 		Assert.DoesNotContain("Progress erased", run.Screen);
 		run.NoErrors();
+		new Run(run.prefs).Title();
+		PlayerData.isHardMode = true;
+		Assert.False(PlayerData.isLevelUnlocked(2));
+		Assert.Equal(0, PlayerData.getStars(1));
 	}
 
 	[Fact]

@@ -61,7 +61,7 @@ public class TutoManager : MonoBehaviour {
 	}
 	//This function set up the text variable in case the user changes the language setting.
 	public void SetTexts () {
-		// Japanese uses the English text set; any other value leaves texts unchanged.
+		// Any other value leaves texts unchanged.
 		if (EncryptedPlayerPrefs.GetInt("Language") == 0) { //0 = ENGLISH
 			texts = GameObject.Find ("Texts-EN").GetComponent <Texts> ();
 		}
@@ -74,8 +74,8 @@ public class TutoManager : MonoBehaviour {
 		if (EncryptedPlayerPrefs.GetInt("Language") == 3) { //3 = ITALIAN
 			texts = GameObject.Find ("Texts-IT").GetComponent <Texts> ();
 		}
-		if (EncryptedPlayerPrefs.GetInt("Language") == 4) { //4 = JAPANESE
-			texts = GameObject.Find ("Texts-EN").GetComponent <Texts> ();
+		if (EncryptedPlayerPrefs.GetInt("Language") == 4) { //4 = SPANISH
+			texts = GameObject.Find ("Texts-ES").GetComponent <Texts> ();
 		}
 	}
 	

@@ -676,15 +676,15 @@ public partial class levelManager : MonoBehaviour
 					float destroyeBlocks = (total - getRemainingBlocks()) * 1.5f;
 					completion = (destroyeBlocks/total)*100;
 					// In easy mode destroyed blocks are weighted by 1.5 and each goal is divided
-					// by 1.5, so goals are block counts compared against a percentage. Example:
-					// total 100 gives goals 27, 48, 66; destroying 50 blocks gives completion 75,
-					// which earns all three stars.
+					// by 1.5; the stars compare the weighted count with the goals. Example: total
+					// 100 gives goals 27, 48, 66; destroying 40 blocks counts 60, which earns two
+					// stars.
 					objective[0] = Mathf.CeilToInt(0.4f * total/1.5f);
 					objective[1] = Mathf.CeilToInt(0.71f * total/1.5f);
 					objective[2] = Mathf.CeilToInt(0.98f * total/1.5f);
-					if(completion >= objective[0]) {stars += 1;}
-					if(completion >= objective[1]) {stars += 1;}
-					if(completion >= objective[2]) {stars += 1;}
+					if(destroyeBlocks >= objective[0]) {stars += 1;}
+					if(destroyeBlocks >= objective[1]) {stars += 1;}
+					if(destroyeBlocks >= objective[2]) {stars += 1;}
 				}
 				else
 				{
@@ -710,15 +710,14 @@ public partial class levelManager : MonoBehaviour
 					float total = getCurrentLevel().destroyableBlocks;
 					float destroyeBlocks = (total - getRemainingBlocks());
 					completion = (destroyeBlocks/total)*100;
-					// In this branch the goals are block counts, yet they are compared against a
-					// percentage. Example: total 100 gives goals 40, 71, 98, so destroying 71
-					// blocks gives completion 71 and earns two stars.
+					// The goals are block counts, compared with the blocks destroyed. Example:
+					// total 100 gives goals 40, 71, 98, so destroying 71 blocks earns two stars.
 					objective[0] = Mathf.CeilToInt(0.4f * total);
 					objective[1] = Mathf.CeilToInt(0.71f * total);
 					objective[2] = Mathf.CeilToInt(0.98f * total);
-					if(completion >= objective[0]) {stars += 1;}
-					if(completion >= objective[1]) {stars += 1;}
-					if(completion >= objective[2]) {stars += 1;}
+					if(destroyeBlocks >= objective[0]) {stars += 1;}
+					if(destroyeBlocks >= objective[1]) {stars += 1;}
+					if(destroyeBlocks >= objective[2]) {stars += 1;}
 				}
 				else
 				{
