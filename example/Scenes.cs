@@ -190,9 +190,10 @@ public static class Scenes
 		lazzersPreparation = effect("lazzersPreparation", 1);
 		lazzersPreparation.AddComponent<Animation>();
 		lazzers = effect("lazzers", 1);
-		lazzers.AddComponent<Collider>().isTrigger = true;
 		lazzers.tag = "lazzer";
-		lazzers.AddComponent<deathTrap>().deathBall = false;
+		// A beam from the boss along the way it faces, across a boss room (33 cells), none behind.
+		for (int z = 1; z <= 33; z++)
+			box(make("beam", lazzers, new Vector3(0, 0, z)), true).AddComponent<deathTrap>().deathBall = false;
 		enemyPrefab = enemy();
 		lm.enemyBlock = enemyPrefab;
 		lm.levels = new GameObject[80];
@@ -331,7 +332,7 @@ public static class Scenes
 		Vector3 start = n == 8 ? new Vector3(4, 0, 15) : new Vector3(4, 0, 4);
 		playfield(start);
 		Type script = typeof(levelManager).Assembly.GetType("boss" + n);
-		GameObject body = box(make("W" + n + "Boss", null, n == 8 ? new Vector3(40, 0, 15) : new Vector3(15, 0, 15)), false);
+		GameObject body = box(make("W" + n + "Boss(Clone)", null, n == 8 ? new Vector3(40, 0, 15) : new Vector3(15, 0, 15)), false);
 		body.tag = "boss";
 		body.AddComponent<Rigidbody>();
 		GameObject mesh = make("Boss", body, Vector3.zero);
@@ -345,7 +346,8 @@ public static class Scenes
 		set(b, "speed", 2f);
 		set(b, "lazzers", lazzers);
 		set(b, "lazzersPreparation", lazzersPreparation);
-		set(b, "lazerDuration", 2f);
+		// A beam lasts half of it, less than the red flash, so a shot costs one life.
+		set(b, "lazerDuration", 1.8f);
 		set(b, "popEffect", popEffect);
 		set(b, "forcefield", forcefield);
 		set(b, "goToPop", enemyPrefab);
@@ -368,7 +370,9 @@ public static class Scenes
 		if (n == 3)
 			for (int i = 0; i < 2; i++)
 			{
-				GameObject guard = look(make("Guard" + (i + 1), null, new Vector3(15 + 2 * (1 - 2 * i), 0, 15)));
+				// The ball turns back from a guard as from a wall cell.
+				GameObject guard = box(make("Guard" + (i + 1), null, new Vector3(15 + 2 * (1 - 2 * i), 0, 15)), true);
+				guard.tag = "wall";
 				guard.AddComponent<defensiveBlock>().target = body;
 			}
 		if (n == 6)
@@ -406,7 +410,7 @@ public static class Scenes
 		b.isMoving = b.isShootingLazzers = b.destroyBlocks = true;
 		b.lazzers = lazzers;
 		b.lazzersPreparation = lazzersPreparation;
-		b.lazerDuration = 2;
+		b.lazerDuration = 1.8f;
 		b.nextBoss = next;
 		return b;
 	}

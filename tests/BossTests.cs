@@ -31,7 +31,7 @@ public class BossTests
 		Assert.Equal(7, Manager.playerLives);
 		Assert.Equal(24, Manager.getCurrentLevel().grid.GetLength(0));
 		Assert.True(Manager.isPlaying);
-		Assert.Same(GameObject.FindGameObjectWithTag("Player"), Run.Get<boss1>("W1Boss").target);
+		Assert.Same(GameObject.FindGameObjectWithTag("Player"), Run.Get<boss1>("W1Boss(Clone)").target);
 	}
 
 	[Fact]
@@ -52,13 +52,13 @@ public class BossTests
 	public void BossOneChasesAndDiesOfThreeHitsThenTheLevelIsWon()
 	{
 		Run run = new Run().Boss(1);
-		Transform boss = Find("W1Boss");
+		Transform boss = Find("W1Boss(Clone)");
 		Vector3 start = boss.position;
 		run.Do("seconds 3");
 		Assert.True(Vector3.Distance(boss.position, Find("Player").position) < Vector3.Distance(start, Find("Player").position));
 		for (int i = 0; i < 3; i++)
 			Hit(run, boss, Vector3.zero);
-		Assert.True(Run.Get<boss1>("W1Boss").dead);
+		Assert.True(Run.Get<boss1>("W1Boss(Clone)").dead);
 		Assert.Contains("sound bossDeath", run.log.ToString());
 		Assert.Equal(0, Find("BlocksToWin").childCount);
 		Assert.False(Engine.find("Player").activeSelf);
@@ -70,25 +70,36 @@ public class BossTests
 	public void BossTwoIsHurtOnlyFromBehindAndThenTeleportsAndItShoots()
 	{
 		Run run = new Run().Boss(2);
-		Transform boss = Find("W2Boss");
+		Transform boss = Find("W2Boss(Clone)");
 		run.Do("seconds 3");
 		Hit(run, boss, boss.rotation * Vector3.forward * 0.6f);
-		Assert.Equal(0, (int)typeof(boss2).GetField("hitByBall", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<boss2>("W2Boss")));
+		Assert.Equal(0, (int)typeof(boss2).GetField("hitByBall", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<boss2>("W2Boss(Clone)")));
 		Find("W1B3(Clone)").position = boss.position - boss.rotation * Vector3.forward * 0.6f;
 		run.Do("frames 2\nseconds 2");
 		Assert.Contains("animation degats on Boss", run.log.ToString());
 		Assert.Equal(new Vector3(6, 0, 16), boss.position);
 		run.Do("seconds 4");
 		Assert.Contains("animation laser on Boss", run.log.ToString());
-		Assert.Contains("sound bossLazzers", run.log.ToString());
+		int shots = Shots(run);
+		Assert.True(shots > 0);
+		Assert.Equal(9 - shots, Manager.playerLives);
+		System.Reflection.FieldInfo shooting = typeof(boss2).GetField("shooting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		for (int i = 0; i < 300 && !(bool)shooting.GetValue(Run.Get<boss2>("W2Boss(Clone)")); i++)
+			run.Do("frames 1");
+		Find("Player").position = boss.position - boss.rotation * Vector3.forward * 4;
+		run.Do("seconds 2");
+		Assert.Equal(shots + 1, Shots(run));
+		Assert.Equal(9 - shots, Manager.playerLives);
 	}
+
+	static int Shots(Run run) { return System.Text.RegularExpressions.Regex.Matches(run.log.ToString(), "sound bossLazzers").Count; }
 
 	[Fact]
 	public void BossThreeIsHurtOnlyWithItsFieldsDownByTheSwitches()
 	{
 		Run run = new Run().Boss(3);
-		Transform boss = Find("W3Boss");
-		boss3 script = Run.Get<boss3>("W3Boss");
+		Transform boss = Find("W3Boss(Clone)");
+		boss3 script = Run.Get<boss3>("W3Boss(Clone)");
 		run.Do("seconds 3");
 		Hit(run, boss, Vector3.zero);
 		Assert.DoesNotContain("animation degats on Boss", run.log.ToString());
@@ -102,13 +113,29 @@ public class BossTests
 		Assert.Contains("animation degats on Boss", run.log.ToString());
 		Assert.True(Engine.find("forcefield(Clone)").activeSelf);
 		Assert.True(Run.Get<switchBlock>("Switch1").on);
+		Find("W1B3(Clone)").position = Find("Switch1").position;
+		run.Do("frames 2");
+		Find("W1B3(Clone)").position = new Vector3(3, 0, 12);
+		Assert.False(Run.Get<switchBlock>("Switch1").on);
+		run.Do("seconds 12");
+		Assert.True(Run.Get<switchBlock>("Switch1").on);
+		Assert.True(Engine.find("forcefield(Clone)").activeSelf);
+		run.NoErrors();
+
+		Transform guard = Find("Guard1"), ball = Find("W1B3(Clone)");
+		Vector3 way = (guard.position - boss.position).normalized;
+		ball.position = guard.position + way * 0.8f;
+		ball.rigidbody.velocity = -way * 6;
+		run.Do("frames 2");
+		Assert.True(Vector3.Distance(ball.rigidbody.velocity, -way * 6) > 1);
+		Assert.Contains("sound ballCollideBlock", run.log.ToString());
 	}
 
 	[Fact]
 	public void BossSevenFliesUntilTheSwitchesAreOffAndTakesOffAgainWhenHit()
 	{
 		Run run = new Run().Boss(7);
-		Transform boss = Find("W7Boss");
+		Transform boss = Find("W7Boss(Clone)");
 		run.Do("seconds 5");
 		Assert.Equal(1, boss.position.y, 1);
 		Assert.NotNull(GameObject.FindGameObjectWithTag("enemy"));
@@ -130,6 +157,7 @@ public class BossTests
 	{
 		Run run = new Run().Boss(6);
 		Find("W1B3(Clone)").SendMessage("wait");
+		Find("W1B3(Clone)").position = new Vector3(21, 0, 21);
 		int before = Find("BlocksToWin").childCount;
 		run.Do("seconds 6");
 		Assert.False(Engine.find("forcefield(Clone)").activeSelf);
@@ -137,6 +165,14 @@ public class BossTests
 		run.Do("seconds 3");
 		Assert.Equal(before + 10, Find("BlocksToWin").childCount);
 		Assert.True(Engine.find("forcefield(Clone)").activeSelf);
+
+		run = new Run().Boss(6);
+		Find("W1B3(Clone)").SendMessage("wait");
+		run.Do("seconds 7");
+		Run.Get<boss6>("W6Boss(Clone)").SendMessage("destroyBlock");
+		run.Do("seconds 4");
+		Assert.True(Manager.won);
+		run.NoErrors();
 	}
 
 	[Fact]
@@ -145,7 +181,7 @@ public class BossTests
 		Run run = new Run().Boss(8);
 		run.Do("seconds 3");
 		for (int i = 0; i < 3; i++)
-			Hit(run, Find("W8Boss"), Vector3.zero);
+			Hit(run, Find("W8Boss(Clone)"), Vector3.zero);
 		Assert.Equal(1, Manager.finalBossPhase);
 		Assert.Equal(7, Manager.getCurrentLevel().grid[121, 14]);
 		Hit(run, Find("boss8-phase1(Clone)"), Vector3.zero);
@@ -191,7 +227,7 @@ public class BossTests
 	public void AfterABossTheResultIsSavedAndNextLeadsBackToTheWorldsOrToTheOutro()
 	{
 		Run run = new Run().Boss(2);
-		Run.Get<boss2>("W2Boss").SendMessage("destroyBlock");
+		Run.Get<boss2>("W2Boss(Clone)").SendMessage("destroyBlock");
 		run.Do("seconds 9");
 		string screen = run.Screen;
 		Assert.Contains("texture victoryBossBg", screen);

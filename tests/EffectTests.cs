@@ -121,7 +121,7 @@ public class EffectTests
 		Assert.Null(Engine.find("impact1(Clone)"));
 
 		run = new Run().Boss(3);
-		Transform guard = Find("Guard1"), boss = Find("W3Boss");
+		Transform guard = Find("Guard1"), boss = Find("W3Boss(Clone)");
 		Vector3 from = guard.position - boss.position;
 		run.Do("frames 18");
 		Vector3 to = guard.position - boss.position;

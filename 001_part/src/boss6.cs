@@ -159,8 +159,8 @@ public class boss6 : MonoBehaviour {
 	void displayPopedBlock(GameObject block){
 		block.SetActiveRecursively(true);
 		GameObject player = GameObject.FindGameObjectWithTag("Player");
-		// A block that appears within 1.5 units of the player costs a life.
-		if(Vector3.Distance(player.transform.position,block.transform.position) < 1.5f){
+		// A block that appears within 1.5 units of the player costs a life; none once the player is gone.
+		if(player != null && Vector3.Distance(player.transform.position,block.transform.position) < 1.5f){
 			lvlMng.loseLife(1);
 		}
 	}

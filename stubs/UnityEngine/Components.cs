@@ -231,10 +231,11 @@ namespace UnityEngine
 		public override string ToString() { return "Animation " + (isPlaying ? "playing " + current : "still"); }
 	}
 
-	/// <summary>Play and PlayOneShot report the clip; a played clip plays for its length, or until Pause or Stop when looping.</summary>
+	/// <summary>Play and PlayOneShot report the clip; a played clip plays for its length, or until Pause or Stop when looping, or until another clip is set.</summary>
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
+		AudioClip source;
+		public AudioClip clip { get { return source; } set { playing &= value == source; source = value; } }
 		public float volume = 1, time;
 		public bool loop;
 		[NonSerialized] bool playing;
