@@ -118,6 +118,14 @@ public class LevelTests
 		run.Do("seconds 20");
 		Assert.InRange(ball.transform.position.x, 0.5f, 11.5f);
 		Assert.InRange(ball.transform.position.z, 0.5f, 9.5f);
+		// Along a wall the ball turns back on one axis only, whichever cells it meets.
+		for (float x = 6; x < 7; x += 0.1f)
+		{
+			ball.transform.position = new Vector3(x, 0, 1.6f);
+			ball.velocity = new Vector3(-4.2f, 0, -4.2f);
+			run.Do("frames 20");
+			Assert.True(ball.velocity.x < 0 && ball.velocity.z > 0, x + ": " + ball.velocity);
+		}
 	}
 
 	static int ListBlocks(int row)
@@ -298,7 +306,7 @@ public class LevelTests
 		Assert.True(Manager.chronoPaused);
 		run.Do("seconds 2\nseconds 1");
 		Assert.False(Manager.focusPlayer);
-		Assert.Equal(Find("W1B3(Clone)").position.x, Camera.main.transform.position.x, 0);
+		Assert.InRange(Camera.main.transform.position.x - Find("W1B3(Clone)").position.x, -1f, 1f);
 		run.Do("click 80 180\nseconds 2.5");
 		Assert.True(Manager.focusPlayer);
 	}

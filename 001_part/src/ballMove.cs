@@ -12,6 +12,8 @@ public class ballMove : MonoBehaviour {
 
 	private bool waiting = true;
 	private Vector3 heldVelocity = new Vector3 (1, 0, 1);
+	// Where the ball was before this physics step.
+	private Vector3 before;
 	private levelManager lvlMng;
 	private SoundController sounds;
 
@@ -21,6 +23,7 @@ public class ballMove : MonoBehaviour {
 	}
 
 	public void BallUpdate () {
+		before = transform.position;
 		if (waiting)
 			return;
 		Vector3 velocity = rigidbody.velocity;
@@ -39,14 +42,14 @@ public class ballMove : MonoBehaviour {
 				return;
 		}
 		Vector3 velocity = rigidbody.velocity;
-		// Where the ball already faced the block on x before this step, it came in along z.
-		float before = transform.position.x - velocity.x * Time.deltaTime;
+		// Where the ball already faced the block on x before this step, it came in along z, and
+		// the other way round; one met by its corner leaves the turn to the cell beside it.
 		float reach = (transform.lossyScale.x + other.bounds.size.x) / 2;
 		Vector3 toBlock = other.transform.position - transform.position;
-		if (Mathf.Abs (before - other.transform.position.x) < reach) {
+		if (Mathf.Abs (before.x - other.transform.position.x) < reach) {
 			if (velocity.z * toBlock.z > 0)
 				velocity.z = -velocity.z;
-		} else if (velocity.x * toBlock.x > 0) {
+		} else if (Mathf.Abs (before.z - other.transform.position.z) < reach && velocity.x * toBlock.x > 0) {
 			velocity.x = -velocity.x;
 		}
 		rigidbody.velocity = velocity;
