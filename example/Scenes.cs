@@ -10,6 +10,8 @@ public static class Scenes
 {
 	static GameObject[] blocks;
 	static GameObject enemyPrefab, popEffect, forcefield, lazzers, lazzersPreparation;
+	// A boss's beam lasts half of it, less than the red flash, so a shot costs one life.
+	const float lazerDuration = 1.8f;
 
 	public static void register()
 	{
@@ -346,8 +348,7 @@ public static class Scenes
 		set(b, "speed", 2f);
 		set(b, "lazzers", lazzers);
 		set(b, "lazzersPreparation", lazzersPreparation);
-		// A beam lasts half of it, less than the red flash, so a shot costs one life.
-		set(b, "lazerDuration", 1.8f);
+		set(b, "lazerDuration", lazerDuration);
 		set(b, "popEffect", popEffect);
 		set(b, "forcefield", forcefield);
 		set(b, "goToPop", enemyPrefab);
@@ -410,7 +411,7 @@ public static class Scenes
 		b.isMoving = b.isShootingLazzers = b.destroyBlocks = true;
 		b.lazzers = lazzers;
 		b.lazzersPreparation = lazzersPreparation;
-		b.lazerDuration = 1.8f;
+		b.lazerDuration = lazerDuration;
 		b.nextBoss = next;
 		return b;
 	}
