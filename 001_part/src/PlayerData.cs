@@ -476,17 +476,14 @@ public class PlayerData : MonoBehaviour
             progressionHM[i] = 0;
             starsHM[i] = 0;
             livesHM[i] = 0;
-            EncryptedPlayerPrefs.SetFloat("levelHM" + i + "score", progressionHM[i]);
-            EncryptedPlayerPrefs.SetInt("levelHM" + i + "stars", starsHM[i]);
-            EncryptedPlayerPrefs.SetInt("levelHM" + i + "lives", livesHM[i]);
         }
         for (int i = 1; i <= nbBosses; i++)
         {
             progressionBosses[i] = 0;
             EncryptedPlayerPrefs.SetFloat("boss" + i + "score", progressionBosses[i]);
             progressionBossesHM[i] = 0;
-            EncryptedPlayerPrefs.SetFloat("bossHM" + i + "score", progressionBossesHM[i]);
         }
+        saveProgression();
         // Clearing the flag lets init run again, which unlocks level 1 and resets first-level
         // lives over the zeros just written.
         initialized = false;
