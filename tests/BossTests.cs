@@ -90,6 +90,13 @@ public class BossTests
 		run.Do("seconds 2");
 		Assert.Equal(shots + 1, Shots(run));
 		Assert.Equal(9 - shots, Manager.playerLives);
+
+		// The third hit kills it where it stands: no teleport to the fourth point.
+		for (int i = 0; i < 2; i++)
+			Hit(run, boss, boss.rotation * Vector3.forward * -0.6f);
+		Assert.True(Run.Get<boss2>("W2Boss(Clone)").dead);
+		run.Do("seconds 2");
+		Assert.InRange(Vector3.Distance(new Vector3(16, boss.position.y, 6), boss.position), 0, 0.5f);
 	}
 
 	static int Shots(Run run) { return System.Text.RegularExpressions.Regex.Matches(run.log.ToString(), "sound bossLazzers").Count; }

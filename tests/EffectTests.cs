@@ -71,6 +71,13 @@ public class EffectTests
 		Assert.Equal(0.5f * Mathf.Sqrt(2), Vector3.Distance(v[4], v[6]), 3);
 		Assert.Equal(new Vector3(1, 0.5f, 0), mesh.bounds.center);
 		Assert.Equal(12, mesh.triangles.Length / 3);
+		Mesh bare = new Mesh();
+		bare.vertices = v;
+		bare.triangles = mesh.triangles;
+		Run.Get<MeshParticleRendererMT>("confetti").particleMesh = bare;
+		Thread.Sleep(200);
+		run.Do("frames 2");
+		Assert.Empty(mesh.uv);
 		run.Do("key Escape\nframes 1");
 		Assert.Equal("Menus", Application.loadedLevelName);
 		run.NoErrors();

@@ -50,6 +50,12 @@ public class HudTests
 		levelManager.isBuyingFreemium = false;
 		run.Do("click 1220 40");
 		Assert.True(Manager.paused);
+
+		run = new Run();
+		Screen.width = 1080;
+		Manager.SendMessage("Awake");
+		run.Level(1, 1, true);
+		Assert.Contains("label \"3\" 827,443 65x65", run.Screen);
 	}
 
 	[Fact]
@@ -111,7 +117,7 @@ public class HudTests
 	{
 		Run run = new Run().Level(1, 1, true);
 		Rigidbody ball = Find("W1B3(Clone)").rigidbody;
-		run.Do("key Alpha3\nframes 1");
+		run.Do("hold Alpha3\nhold Alpha2\nframes 1\nrelease Alpha3\nrelease Alpha2\nframes 1");
 		Assert.True(Manager.semiPaused);
 		Assert.False(Manager.paused);
 		Assert.Equal(0, Time.timeScale);
@@ -121,6 +127,8 @@ public class HudTests
 		run.Do("frames 10");
 		Assert.Equal(at, ball.transform.position);
 		Assert.Contains("texture [TEX]tuto_Text", run.Screen);
+		Assert.Contains("label \"Multiball: two more balls\"", run.Screen);
+		run.Do("click 896 250\nframes 2");
 		Assert.Contains("label \"Fireball: breaks through blocks\"", run.Screen);
 		run.ClosePanels();
 		Assert.Equal(1, Time.timeScale);

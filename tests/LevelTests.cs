@@ -302,6 +302,9 @@ public class LevelTests
 		Assert.Equal(2, PlayerPrefs.GetInt("camZoom"));
 		run.Do("scroll -1\nseconds 1.2");
 		Assert.Equal(60, Camera.main.fieldOfView);
+		run.Do("key Plus\nframes 20\nkey Minus\nseconds 1.2");
+		Assert.Equal(60, Camera.main.fieldOfView);
+		Assert.Equal(6, Camera.main.orthographicSize);
 		run.Do("key LeftAlt\nframes 5");
 		Assert.True(Manager.chronoPaused);
 		run.Do("seconds 2\nseconds 1");

@@ -46,7 +46,9 @@ public class SaveTests
 		PlayerData.addEnemyKilled(3);
 		PlayerData.addBlockDestroyed(5);
 		run.Do("frames 1");
-		new Run(run.prefs).Title();
+		Run again = new Run(run.prefs);
+		Application.systemLanguage = SystemLanguage.English;
+		again.Title();
 		Assert.Equal(2, PlayerData.language);
 		Assert.Same(Run.Get<Texts>("Texts-DE"), Run.Manager.texts);
 		Assert.True(PlayerData.mute);

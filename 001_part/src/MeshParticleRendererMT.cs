@@ -85,7 +85,6 @@ public class MeshParticleRendererMT : MonoBehaviour
 			stopThread = true;
 		}
 		
-		CleanUpMesh ();
 		// Gives the worker a moment to see stopThread; .NET has no Thread.Abort, so it is waited for.
 		Thread.Sleep (1);
 		
@@ -93,6 +92,8 @@ public class MeshParticleRendererMT : MonoBehaviour
 			thread.Join ();
 		}
 		
+		// The arrays are freed only once the worker has ended.
+		CleanUpMesh ();
 		thread = null;
 		emit = null;
 		particleAnim = null;
@@ -111,8 +112,8 @@ public class MeshParticleRendererMT : MonoBehaviour
 	void Update ()
 	{
 		// Any change to the mesh or emitter energy or emission changes how many particles can be
-		// alive, so the buffers are resized.
-		if (previousParticleMesh != particleMesh || emitMinEnergy != emit.minEnergy || 	emitMaxEnergy != emit.maxEnergy || emitMinEmission != emit.minEmission || emitMaxEmission != emit.maxEmission) {
+		// alive, so the buffers are resized, once the worker is idle.
+		if (!threadProcessing && (previousParticleMesh != particleMesh || emitMinEnergy != emit.minEnergy || 	emitMaxEnergy != emit.maxEnergy || emitMinEmission != emit.minEmission || emitMaxEmission != emit.maxEmission)) {
 			SetupSystem ();						
 		}
 		
@@ -227,9 +228,9 @@ public class MeshParticleRendererMT : MonoBehaviour
 						verts [ v + i * meshVerts.Length ] = vTransform;
 					}
 					
-					// With zero rotation, the normals and tangents copied in SetupSystem are still
-					// correct, so they are left as they are.
-					if (calcNormalsAndTans && p.rotation != 0.0f) {
+					// Written for every particle: a slot may still hold the normals of a rotated
+					// particle that used it before.
+					if (calcNormalsAndTans) {
 						for (int normIdx = 0; normIdx < meshNorms.Length; normIdx++) {
 							Vector3 nTransform = normMat.MultiplyPoint3x4 (meshNorms [normIdx]);
 							norms [ normIdx + i * meshNorms.Length ] = nTransform;
@@ -379,7 +380,8 @@ public class MeshParticleRendererMT : MonoBehaviour
 		
 		for (int i = 0; i < maxParticles; i++) {
 			int vertStepIdx = i * meshVerts.Length;
-			Array.Copy (mUvs, 0, uvs, vertStepIdx, mUvs.Length);
+			// A mesh without uv has none to copy, so each copy's uv block is as long as the mesh's.
+			Array.Copy (mUvs, 0, uvs, i * mUvs.Length, mUvs.Length);
 			
 			if (hasNorms) {
 				Array.Copy (meshNorms, 0, norms, vertStepIdx, meshNorms.Length);

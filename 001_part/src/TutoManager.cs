@@ -202,6 +202,9 @@ public class TutoManager : MonoBehaviour {
 	}
 	
 	private void LoadTuto (enumTuto _enum) {
+		// Sets the texts of the panel shown, not of the last one queued; it is queued already, so
+		// tryAddTuto does not queue it again.
+		tryAddTuto (_enum);
 		// Bonus tutorials share the Text background and show tutoText over it; others use their
 		// own image with no text.
 		if (_enum == enumTuto.Fireball || _enum == enumTuto.Multiball || _enum == enumTuto.Electricball || _enum == enumTuto.Shockball || _enum == enumTuto.Freezeball) { 

@@ -3,8 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Stays on a TPPositions point facing the player and fires a laser every lazzersCD seconds. It is
-/// hurt only by balls behind it, and each such hit while life is above 0.3 teleports it to the next
-/// point.
+/// hurt only by balls behind it, and each such hit but the last while life is above 0.3 teleports
+/// it to the next point.
 /// </summary>
 public class boss2 : MonoBehaviour {
 	public int hitsToDestroy = 1;
@@ -102,8 +102,8 @@ public class boss2 : MonoBehaviour {
 		// A hit from the front changes nothing, not even the 2 s cooldown.
 		if(!ballBehindBoss()) return;
 		// Uses life from before this hit: with 5 hits to kill, the 4th hit (life 0.4) still
-		// teleports.
-		if(Time.time-lastHit > 2 && currentLife > 0.3f){
+		// teleports. The killing hit never does.
+		if(Time.time-lastHit > 2 && currentLife > 0.3f && hitByBall+1 < hitsToDestroy){
 			// Needs an entry after the current one. Effects appear at both points, but only the
 			// one at the current point is tweened, and it calls teleportNextPos after 1.5 s.
 			GameObject effect = Instantiate(popEffect, TPPositions[currentTPPosition+1], Quaternion.identity) as GameObject;

@@ -157,6 +157,8 @@ public class boss6 : MonoBehaviour {
 	}
 	
 	void displayPopedBlock(GameObject block){
+		// The boss's death destroys a block still waiting here.
+		if(!block) return;
 		block.SetActiveRecursively(true);
 		GameObject player = GameObject.FindGameObjectWithTag("Player");
 		// A block that appears within 1.5 units of the player costs a life; none once the player is gone.
@@ -209,13 +211,12 @@ public class boss6 : MonoBehaviour {
 				>Mathf.Abs(other.transform.position.z - transform.position.z)){
 
 		    	// Pushes the player away along the dominant axis. The push gets weaker with
-		    	// distance: at 1 unit it is 0.05 / 1.01 ≈ 0.05. Translate moves in the player's
-		    	// local space.
+		    	// distance: at 1 unit it is 0.05 / 1.01 ≈ 0.05.
 		    	a = 0.05f / (other.transform.position.x - transform.position.x+0.01f);
 			}else{
 				b = 0.05f / (other.transform.position.z - transform.position.z+0.01f);
 			}
-		    other.transform.Translate (new Vector3 (a,0,b)); 
+		    other.transform.Translate (new Vector3 (a,0,b), Space.World); 
 		}
 	}
 	void OnCollisionExit(Collision other){

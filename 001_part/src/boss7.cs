@@ -168,7 +168,7 @@ public class boss7 : MonoBehaviour {
 			}else{
 				b = 0.05f / (other.transform.position.z - transform.position.z+0.01f);
 			}
-		    other.transform.Translate (new Vector3 (a,0,b)); 
+		    other.transform.Translate (new Vector3 (a,0,b), Space.World); 
 		}
 	}
 	void OnCollisionExit(Collision other){

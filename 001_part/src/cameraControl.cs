@@ -190,9 +190,9 @@ public class cameraControl : MonoBehaviour
         camZoom++;
         PlayerPrefs.SetInt("camZoom", camZoom);
         // Each zoom step changes FOV by 20 and ortho size by 4, for both modes, so switching modes
-        // keeps the same zoom level.
-        camGoal = camera.fieldOfView - 20;
-        cam2DGoal = camera.orthographicSize - 4;
+        // keeps the same zoom level. A step taken during a zoom counts from that zoom's goal.
+        camGoal = (isZooming ? camGoal : camera.fieldOfView) - 20;
+        cam2DGoal = (isZooming ? cam2DGoal : camera.orthographicSize) - 4;
         if (_imediate)
         {
             camera.fieldOfView = camGoal;
@@ -213,8 +213,8 @@ public class cameraControl : MonoBehaviour
             return;
         camZoom--;
         PlayerPrefs.SetInt("camZoom", camZoom);
-        camGoal = camera.fieldOfView + 20;
-        cam2DGoal = camera.orthographicSize + 4;
+        camGoal = (isZooming ? camGoal : camera.fieldOfView) + 20;
+        cam2DGoal = (isZooming ? cam2DGoal : camera.orthographicSize) + 4;
         if (_imediate)
         {
             camera.fieldOfView = camGoal;
@@ -232,8 +232,8 @@ public class cameraControl : MonoBehaviour
     public void updateZoom()
     {
         // Done once FOV reaches or passes the goal in the direction of travel. Since t is seconds
-        // since start, a full step takes 1 s.
-        if ((camStart < camGoal && camera.fieldOfView >= camGoal) || (camStart > camGoal && camera.fieldOfView <= camGoal))
+        // since start, a full step takes 1 s. A step back to where the zoom started is done at once.
+        if ((camStart <= camGoal && camera.fieldOfView >= camGoal) || (camStart > camGoal && camera.fieldOfView <= camGoal))
         {
             camera.fieldOfView = camGoal;
             camera.orthographicSize = cam2DGoal;

@@ -486,19 +486,20 @@ public partial class levelManager : MonoBehaviour
 
 			if (resMode == "16/9") {
 				// Bonus buttons use Screen.width for both sides so they stay square on any ratio.
-				// Only their vertical spots change with resMode.
+				// Only their vertical spots change with resMode; 3/2 and 1/4 take the nearest
+				// ratio's spots.
 				fireballRect = new Rect (Screen.width - (Screen.width * 0.234f), Screen.height * 0.565f, Screen.width * 0.06f, Screen.width * 0.06f);
 				multiballRect = new Rect (Screen.width - (Screen.width * 0.2811f), Screen.height * 0.68f, Screen.width * 0.06f, Screen.width * 0.06f);
 				shockballRect = new Rect (Screen.width - (Screen.width * 0.1633f), Screen.height * 0.50f, Screen.width * 0.06f, Screen.width * 0.06f);
 				glaceballRect = new Rect (Screen.width - (Screen.width * 0.0787f), Screen.height * 0.52f, Screen.width * 0.06f, Screen.width * 0.06f);
 				elecballRect = new Rect (Screen.width - (Screen.width * 0.2882f), Screen.height * 0.85f, Screen.width * 0.06f, Screen.width * 0.06f);
-			} if (resMode == "4/3") {
+			} if (resMode == "4/3" || resMode == "1/4") {
 				fireballRect = new Rect (Screen.width - (Screen.width * 0.234f), Screen.height * 0.679f, Screen.width * 0.06f, Screen.width * 0.06f);
 				multiballRect = new Rect (Screen.width - (Screen.width * 0.2811f), Screen.height * 0.763f, Screen.width * 0.06f, Screen.width * 0.06f);
 				shockballRect = new Rect (Screen.width - (Screen.width * 0.1633f), Screen.height * 0.633f, Screen.width * 0.06f, Screen.width * 0.06f);
 				glaceballRect = new Rect (Screen.width - (Screen.width * 0.0787f), Screen.height * 0.643f, Screen.width * 0.06f, Screen.width * 0.06f);
 				elecballRect = new Rect (Screen.width - (Screen.width * 0.2882f), Screen.height * 0.882f, Screen.width * 0.06f, Screen.width * 0.06f);
-			} if (resMode == "16/10") {
+			} if (resMode == "16/10" || resMode == "3/2") {
 				fireballRect = new Rect (Screen.width - (Screen.width * 0.234f), Screen.height * 0.615f, Screen.width * 0.06f, Screen.width * 0.06f);
 				multiballRect = new Rect (Screen.width - (Screen.width * 0.2811f), Screen.height * 0.72f, Screen.width * 0.06f, Screen.width * 0.06f);
 				shockballRect = new Rect (Screen.width - (Screen.width * 0.1633f), Screen.height * 0.56f, Screen.width * 0.06f, Screen.width * 0.06f);

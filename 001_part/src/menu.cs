@@ -113,27 +113,30 @@ public class menu : MonoBehaviour
 		}
 			
 		
-		// These checks run after the branches above, so a matching device language replaces any
-		// saved or stored choice.
-		if(Application.systemLanguage==SystemLanguage.French)
+		// These checks run after the branches above, so a matching device language replaces a
+		// stored iOS choice, but never the language the player saved.
+		if(!(changeCountry && PlayerPrefs.HasKey("Language")))
 		{
-			selectedLanguage=1;
-		}
-		if(Application.systemLanguage==SystemLanguage.English)
-		{
-			selectedLanguage=0;
-		}
-		if(Application.systemLanguage==SystemLanguage.Spanish)
-		{
-			selectedLanguage=4;
-		}
-		if(Application.systemLanguage==SystemLanguage.German)
-		{
-			selectedLanguage=2;
-		}
-		if(Application.systemLanguage==SystemLanguage.Italian)
-		{
-			selectedLanguage=3;
+			if(Application.systemLanguage==SystemLanguage.French)
+			{
+				selectedLanguage=1;
+			}
+			if(Application.systemLanguage==SystemLanguage.English)
+			{
+				selectedLanguage=0;
+			}
+			if(Application.systemLanguage==SystemLanguage.Spanish)
+			{
+				selectedLanguage=4;
+			}
+			if(Application.systemLanguage==SystemLanguage.German)
+			{
+				selectedLanguage=2;
+			}
+			if(Application.systemLanguage==SystemLanguage.Italian)
+			{
+				selectedLanguage=3;
+			}
 		}
 
 		string path = "file://" + Application.dataPath + "/Conf/Lang.txt";

@@ -114,20 +114,20 @@ public class playerControl : MonoBehaviour {
 				ballControlAura[i].transform.localRotation = Quaternion.Euler((Time.time + 0.1f*(i - 1.0f)) * -90.0f, 90.0f, 90.0f);
 				
 				ballControlAura[i].active = true;
-				
-				
-				
-				//BALL ATTRACTION CODE
-				GameObject[] balls = GameObject.FindGameObjectsWithTag("ball");
-				
-				foreach (GameObject aBall in balls)
-				{
-					Vector3 diff = transform.position - aBall.transform.position;
-					// The pull is proportional to the ball's current speed, so a resting ball is
-					// never attracted. It only acts beyond a distance of 2; a larger magnetForce
-					// shrinks the divisor and strengthens the pull.
-					if(diff.magnitude > 2) aBall.rigidbody.velocity += aBall.rigidbody.velocity.magnitude/(65.0f - (magnetForce - diff.magnitude))*diff.normalized;
-				}
+			}
+			
+			
+			
+			//BALL ATTRACTION CODE, once a step whatever the number of aura rings
+			GameObject[] balls = GameObject.FindGameObjectsWithTag("ball");
+			
+			foreach (GameObject aBall in balls)
+			{
+				Vector3 diff = transform.position - aBall.transform.position;
+				// The pull is proportional to the ball's current speed, so a resting ball is
+				// never attracted. It only acts beyond a distance of 2; a larger magnetForce
+				// shrinks the divisor and strengthens the pull.
+				if(diff.magnitude > 2) aBall.rigidbody.velocity += aBall.rigidbody.velocity.magnitude/(65.0f - (magnetForce - diff.magnitude))*diff.normalized;
 			}
 		}
 		else

@@ -50,7 +50,9 @@ public class progressive : MonoBehaviour {
 	private void setStep (int step) {
 		this.step = step;
 		SoundController sounds = GameObject.Find("SoundController").GetComponent<SoundController>();
-		sounds.PlayhardBlock();
+		// Step 1 is set at load, when the player has taken no step.
+		if (step > 1)
+			sounds.PlayhardBlock();
 
 		if (step < maxStep) {
 			foreach (Transform child in transform) {

@@ -46,7 +46,8 @@ namespace UnityEngine
 			objects.Clear(); awakeQueue.Clear(); destroyQueue.Clear(); routines.Clear(); scenes.Clear(); contacts.Clear();
 			pendingLevel = null; pendingAsync = null; quit = false; errors = 0; building = false;
 			Time.reset(); Input.reset(); GUI.reset(); PlayerPrefs.reset(); Resources.reset();
-			Application.loadedLevelName = "";
+			Application.loadedLevelName = ""; Application.systemLanguage = SystemLanguage.Unknown;
+			Screen.width = 1280; Screen.height = 720;
 		}
 
 		/// <summary>The player stops: what the game saved in PlayerPrefs reaches the file, as Unity does on quitting.</summary>

@@ -91,8 +91,9 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 1280; } }
-		public static int height { get { return 720; } }
+		/// <summary>1280 x 720 unless the host sets another display.</summary>
+		public static int width { get; set; } = 1280;
+		public static int height { get; set; } = 720;
 	}
 
 	public class AsyncOperation
@@ -106,8 +107,8 @@ namespace UnityEngine
 		static string assets;
 		public static string loadedLevelName { get; internal set; }
 		public static int targetFrameRate;
-		/// <summary>This machine names no device language.</summary>
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Unknown; } }
+		/// <summary>The device's language: none unless the host names one.</summary>
+		public static SystemLanguage systemLanguage { get; set; }
 
 		/// <summary>The project's Assets folder, found above the running program or the working folder.</summary>
 		public static string dataPath
