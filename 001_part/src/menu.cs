@@ -85,7 +85,8 @@ public class menu : MonoBehaviour
 			difficulty.renderer.material.mainTexture=difficultyHardLocked;
 		
 		// avant le chargement du fichier lang, si pas de playerpref language
-		if(changeCountry && PlayerPrefs.HasKey("Language"))
+		bool savedLanguage = changeCountry && PlayerPrefs.HasKey("Language");
+		if(savedLanguage)
 		{
 			// A saved choice is used only when the player is allowed to switch language.
 			selectedLanguage=PlayerData.language;
@@ -115,7 +116,7 @@ public class menu : MonoBehaviour
 		
 		// These checks run after the branches above, so a matching device language replaces a
 		// stored iOS choice, but never the language the player saved.
-		if(!(changeCountry && PlayerPrefs.HasKey("Language")))
+		if(!savedLanguage)
 		{
 			if(Application.systemLanguage==SystemLanguage.French)
 			{
