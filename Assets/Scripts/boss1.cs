@@ -118,10 +118,10 @@ public class boss1 : MonoBehaviour {
 		   speed++;
 		if (Time.time-lastHit > 2 ){//pour pas que la balle le tue trop vite
 			hitByBall++;
-			// tmpLife is a float so the division is not integer: with 3 hits to kill and 1 taken,
+			// hitsLeft is a float so the division is not integer: with 3 hits to kill and 1 taken,
 			// life is 0.67.
-			float tmpLife = hitsToDestroy-hitByBall;
-			currentLife = tmpLife/hitsToDestroy;
+			float hitsLeft = hitsToDestroy-hitByBall;
+			currentLife = hitsLeft/hitsToDestroy;
 			sounds.PlaybossTouched();
 			if(hitByBall == hitsToDestroy)
 				destroyBlock();

@@ -106,8 +106,8 @@ public class boss2 : MonoBehaviour {
 		if(Time.time-lastHit > 2 && currentLife > 0.3f && hitByBall+1 < hitsToDestroy){
 			// Needs an entry after the current one. Effects appear at both points, but only the
 			// one at the current point is tweened, and it calls teleportNextPos after 1.5 s.
-			GameObject effect = Instantiate(popEffect, TPPositions[currentTPPosition+1], Quaternion.identity) as GameObject;
-			effect = Instantiate(popEffect, TPPositions[currentTPPosition], Quaternion.identity) as GameObject;
+			Instantiate(popEffect, TPPositions[currentTPPosition+1], Quaternion.identity);
+			GameObject effect = Instantiate(popEffect, TPPositions[currentTPPosition], Quaternion.identity) as GameObject;
 			Hashtable iTweenHashTable = new Hashtable();
 			iTweenHashTable.Add("time", 1.5f);
 			iTweenHashTable.Add("onComplete", "teleportNextPos");
@@ -117,8 +117,8 @@ public class boss2 : MonoBehaviour {
 		}
 		if (Time.time-lastHit > 2 ){//pour pas que la balle le tue trop vite
 			hitByBall++;
-			float tmpLife = hitsToDestroy-hitByBall;
-			currentLife = tmpLife/hitsToDestroy;
+			float hitsLeft = hitsToDestroy-hitByBall;
+			currentLife = hitsLeft/hitsToDestroy;
 			sounds.PlaybossTouched();
 			if(hitByBall == hitsToDestroy)
 				destroyBlock();

@@ -104,14 +104,14 @@ public class boss3 : MonoBehaviour
 	void checkSwitches()
 	{
 
-		// allOn stays true only when no switch reports on. It is also true when no switch exists.
-		bool allOn = true;
+		// allOff stays true only when no switch reports on. It is also true when no switch exists.
+		bool allOff = true;
 
 		foreach (GameObject o in GameObject.FindGameObjectsWithTag("switch"))
 			if (o.GetComponent<switchBlock>().on)
-				allOn = false;
+				allOff = false;
 
-		if (allOn)
+		if (allOff)
 		{
 			foreach (GameObject o in GameObject.FindGameObjectsWithTag("enemy"))
 				o.SendMessage("ballHit");

@@ -66,7 +66,7 @@ public class boss4 : MonoBehaviour {
 		
 		// Scales the per-frame step to 60 fps. At 30 fps this factor is 2, so the step is
 		// 0.02·speed.
-		float framerate = Time.deltaTime * 60;
+		float timeNormalise = Time.deltaTime * 60;
 		
 		// While target is null (until go runs) or the score bonus is active, the boss idles.
 		if(target != null && !lvlMng.activeBonuses.ContainsKey(bonus.bonusName.score)) {
@@ -74,11 +74,11 @@ public class boss4 : MonoBehaviour {
 			// Within 0.8 units it backs off instead, so it hovers around the player.
 			if(Vector3.Distance(transform.position, target.transform.position) > 0.8f) {
 				transform.LookAt(target.transform);
-				transform.Translate(Vector3.forward * 0.01f * speed * framerate);
+				transform.Translate(Vector3.forward * 0.01f * speed * timeNormalise);
 			}
 			else {
 				transform.LookAt(target.transform);
-				transform.Translate(-Vector3.forward * 0.01f * speed * framerate);
+				transform.Translate(-Vector3.forward * 0.01f * speed * timeNormalise);
 			}
 			
 			

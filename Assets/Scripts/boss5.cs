@@ -71,17 +71,17 @@ public class boss5 : MonoBehaviour {
 	
 	void move() {
 		
-		float framerate = Time.deltaTime * 60;
+		float timeNormalise = Time.deltaTime * 60;
 		
 		if(target != null && !lvlMng.activeBonuses.ContainsKey(bonus.bonusName.score)) {
 			
 			if(Vector3.Distance(transform.position, target.transform.position) > 0.8f) {
 				transform.LookAt(target.transform);
-				transform.Translate(Vector3.forward * 0.01f * speed * framerate);
+				transform.Translate(Vector3.forward * 0.01f * speed * timeNormalise);
 			}
 			else {
 				transform.LookAt(target.transform);
-				transform.Translate(-Vector3.forward * 0.01f * speed * framerate);
+				transform.Translate(-Vector3.forward * 0.01f * speed * timeNormalise);
 			}
 			
 			

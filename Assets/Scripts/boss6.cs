@@ -77,11 +77,11 @@ public class boss6 : MonoBehaviour {
 	
 	void OnGUI(){
 		if(!dead){
-			Vector3 worldPosition = Camera.main.WorldToScreenPoint(transform.position);
+			Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
 			// GUI space has y pointing down while WorldToScreenPoint has y pointing up, hence the
 			// subtraction. The bar is 12% of screen width and starts 7% left of the boss. The fill
 			// is 73% of the bar scaled by currentLife.
-			Rect r = new Rect(worldPosition.x - Screen.width * 0.07f ,Screen.height * 0.86f- (int)worldPosition.y, Screen.width * 0.12f,Screen.height * 0.045f);
+			Rect r = new Rect(screenPos.x - Screen.width * 0.07f ,Screen.height * 0.86f- (int)screenPos.y, Screen.width * 0.12f,Screen.height * 0.045f);
 			GUI.DrawTexture(new Rect(r.x,r.y,r.width,r.height),lifeBarBack);
 			GUI.DrawTexture(new Rect(r.x + r.width*0.26f,r.y + r.height *0.21f , r.width * 0.73f * currentLife,r.height * 0.5f),lifeBarFull,ScaleMode.ScaleAndCrop,true,0);
 		}
@@ -92,12 +92,12 @@ public class boss6 : MonoBehaviour {
 		// popBlockCD. The 0.1° iTween rotation only serves as a timer that calls popBlockComplete
 		// after timeToPopAllBlocks.
 		if(Time.time - lastBlockPopSession > popBlockCD){
-			Hashtable h1 = new Hashtable();
-			h1.Add("time", timeToPopAllBlocks);
-			h1.Add("onComplete", "popBlockComplete");
-			h1.Add("onCompleteTarget", gameObject);
-			h1.Add("y",transform.eulerAngles.y + 0.1f);
-			iTween.RotateTo(gameObject, h1);
+			Hashtable tweenArgs = new Hashtable();
+			tweenArgs.Add("time", timeToPopAllBlocks);
+			tweenArgs.Add("onComplete", "popBlockComplete");
+			tweenArgs.Add("onCompleteTarget", gameObject);
+			tweenArgs.Add("y",transform.eulerAngles.y + 0.1f);
+			iTween.RotateTo(gameObject, tweenArgs);
 			ff.SetActiveRecursively(false);
 			ff2.SetActiveRecursively(false);
 			lastBlockPopSession = Time.time;
@@ -115,13 +115,13 @@ public class boss6 : MonoBehaviour {
 	void popBlockUpdate(){
 		if(!dead){
 			// Example: 3 s / (10 + 1) ≈ 0.27 s between blocks, so ten blocks fit in the session.
-			float a = timeToPopAllBlocks/(numberOfBlocksToPop+1);
-			if(blockPoped < numberOfBlocksToPop && Time.time - lastBlockPop >a){
+			float popInterval = timeToPopAllBlocks/(numberOfBlocksToPop+1);
+			if(blockPoped < numberOfBlocksToPop && Time.time - lastBlockPop >popInterval){
 				int x = 1; int y = 1; int count = 0;
 				// Cells are drawn from 3..19 because Random.Range with ints excludes the max. &&
 				// binds tighter than ||, so the four cells near (10..11, 19..20) are rejected even
 				// after 20 tries.
-				while(lvlMng.getCurrentLevel().grid[x,y] != 0 && count <20 || (x==10 && y==20)||(x==11 && y==20)||(x==10 && y==19)||(x==11 && y==19)){
+				while(lvlMng.getCurrentLevel().grid[x,y] != (int)enumType.air && count <20 || (x==10 && y==20)||(x==11 && y==20)||(x==10 && y==19)||(x==11 && y==19)){
 					x = Random.Range(3,20);
 					y = Random.Range(3,20);
 					count++;
@@ -137,18 +137,18 @@ public class boss6 : MonoBehaviour {
 	
 	void popBlock(int x,int y){
 		GameObject effect = Instantiate(popEffect, new Vector3(x,0,y), Quaternion.identity) as GameObject;
-		GameObject a = Instantiate(blockToPop, new Vector3(x,0,y), Quaternion.identity) as GameObject;
+		GameObject popped = Instantiate(blockToPop, new Vector3(x,0,y), Quaternion.identity) as GameObject;
 		// Parenting under BlocksToWin lets death() clear these blocks with the level's own.
-		a.transform.parent = GameObject.Find("BlocksToWin").transform;
-		a.GetComponent<block>().position = new Vector2(x,y);
-		a.gameObject.SetActiveRecursively(false);
-		Hashtable h1 = new Hashtable();
-		h1.Add("time", 1f);
-		h1.Add("onComplete", "displayPopedBlock");
-		h1.Add("onCompleteParams", a);
-		h1.Add("onCompleteTarget", gameObject);
-		h1.Add("y",transform.eulerAngles.y + 0.1f);
-		iTween.RotateTo(effect, h1);
+		popped.transform.parent = GameObject.Find("BlocksToWin").transform;
+		popped.GetComponent<block>().position = new Vector2(x,y);
+		popped.SetActiveRecursively(false);
+		Hashtable tweenArgs = new Hashtable();
+		tweenArgs.Add("time", 1f);
+		tweenArgs.Add("onComplete", "displayPopedBlock");
+		tweenArgs.Add("onCompleteParams", popped);
+		tweenArgs.Add("onCompleteTarget", gameObject);
+		tweenArgs.Add("y",transform.eulerAngles.y + 0.1f);
+		iTween.RotateTo(effect, tweenArgs);
 		// The cell is marked in the grid right away, while the block is still hidden, so later
 		// searches skip it.
 		lvlMng.getCurrentLevel().grid[x,y] = blockToPop.GetComponent<block>().blockType;
@@ -205,18 +205,18 @@ public class boss6 : MonoBehaviour {
 			if(lvlMng.bossLevel == 1|| lvlMng.bossLevel == 4)
 				return;
 			
-			float a = 0;
-			float b = 0;
+			float pushX = 0;
+			float pushZ = 0;
 			if(Mathf.Abs(other.transform.position.x - transform.position.x)
 				>Mathf.Abs(other.transform.position.z - transform.position.z)){
 
 		    	// Pushes the player away along the dominant axis. The push gets weaker with
 		    	// distance: at 1 unit it is 0.05 / 1.01 ≈ 0.05.
-		    	a = 0.05f / (other.transform.position.x - transform.position.x+0.01f);
+		    	pushX = 0.05f / (other.transform.position.x - transform.position.x+0.01f);
 			}else{
-				b = 0.05f / (other.transform.position.z - transform.position.z+0.01f);
+				pushZ = 0.05f / (other.transform.position.z - transform.position.z+0.01f);
 			}
-		    other.transform.Translate (new Vector3 (a,0,b), Space.World); 
+		    other.transform.Translate (new Vector3 (pushX,0,pushZ), Space.World); 
 		}
 	}
 	void OnCollisionExit(Collision other){
@@ -242,8 +242,8 @@ public class boss6 : MonoBehaviour {
 		if(Time.time - lastHit >2){
 			hitByBall++;
 			
-			float cl = (float)(hitsToDestroy - hitByBall);
-			currentLife = cl/hitsToDestroy;
+			float hitsLeft = hitsToDestroy - hitByBall;
+			currentLife = hitsLeft/hitsToDestroy;
 			
 			sounds.PlaybossTouched();
 			

@@ -65,8 +65,8 @@ public class boss7 : MonoBehaviour {
 	
 	void OnGUI(){
 		if(!dead){
-			Vector3 worldPosition = Camera.main.WorldToScreenPoint(transform.position);
-			Rect r = new Rect(worldPosition.x - Screen.width * 0.07f ,Screen.height * 0.86f- (int)worldPosition.y, Screen.width * 0.12f,Screen.height * 0.045f);
+			Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
+			Rect r = new Rect(screenPos.x - Screen.width * 0.07f ,Screen.height * 0.86f- (int)screenPos.y, Screen.width * 0.12f,Screen.height * 0.045f);
 			GUI.DrawTexture(new Rect(r.x,r.y,r.width,r.height),lifeBarBack);
 			GUI.DrawTexture(new Rect(r.x + r.width*0.26f,r.y + r.height *0.21f , r.width * 0.73f * currentLife,r.height * 0.5f),lifeBarFull,ScaleMode.ScaleAndCrop,true,0);
 		}
@@ -79,9 +79,9 @@ public class boss7 : MonoBehaviour {
 			transform.Translate(Vector3.up * 0.01f);
 		}
 		if(GameObject.Find(flyEffect.name+"(Clone)") == null){
-			GameObject g = Instantiate(flyEffect,transform.position + Vector3.up *1, transform.localRotation) as GameObject;
+			GameObject effect = Instantiate(flyEffect,transform.position + Vector3.up *1, transform.localRotation) as GameObject;
 			// Parented so the effect follows the boss while it flies.
-			g.transform.parent = transform;
+			effect.transform.parent = transform;
 		}
 	}
 	void checkSwitches(){
@@ -124,20 +124,20 @@ public class boss7 : MonoBehaviour {
 	}
 	void popEnemy(GameObject target){
 		// Spawns at ground height under the boss.
-		GameObject go = Instantiate(goToPop, new Vector3(transform.position.x,0.51f,transform.position.z),transform.localRotation) as GameObject;
-		go.GetComponent<enemy>().target = target;
+		GameObject enm = Instantiate(goToPop, new Vector3(transform.position.x,0.51f,transform.position.z),transform.localRotation) as GameObject;
+		enm.GetComponent<enemy>().target = target;
 		// Below 80% life spawns get speed 3, and below 40% speed 4; otherwise they keep the prefab
 		// speed. Example: hitsToDestroy 5, two hits → 0.6 → speed 3.
 		if(currentLife <0.8f)
-			go.GetComponent<enemy>().speed =3;
+			enm.GetComponent<enemy>().speed =3;
 		if(currentLife <0.4f)
-			go.GetComponent<enemy>().speed =4;
+			enm.GetComponent<enemy>().speed =4;
 		lastEnemyPop = Time.time;
 	}
 	
 	void popEnemyBall(){
-		GameObject go = Instantiate(goToPop, transform.position,transform.localRotation) as GameObject;
-		go.SendMessage("go");
+		GameObject enm = Instantiate(goToPop, transform.position,transform.localRotation) as GameObject;
+		enm.SendMessage("go");
 		lastEnemyPop = Time.time;
 	}
 	
@@ -159,16 +159,16 @@ public class boss7 : MonoBehaviour {
 			if(lvlMng.bossLevel == 1|| lvlMng.bossLevel == 4)
 				return;
 			
-			float a = 0;
-			float b = 0;
+			float pushX = 0;
+			float pushZ = 0;
 			if(Mathf.Abs(other.transform.position.x - transform.position.x)
 				>Mathf.Abs(other.transform.position.z - transform.position.z)){
 
-		    	a = 0.05f / (other.transform.position.x - transform.position.x+0.01f);
+		    	pushX = 0.05f / (other.transform.position.x - transform.position.x+0.01f);
 			}else{
-				b = 0.05f / (other.transform.position.z - transform.position.z+0.01f);
+				pushZ = 0.05f / (other.transform.position.z - transform.position.z+0.01f);
 			}
-		    other.transform.Translate (new Vector3 (a,0,b), Space.World); 
+		    other.transform.Translate (new Vector3 (pushX,0,pushZ), Space.World); 
 		}
 	}
 	void OnCollisionExit(Collision other){
@@ -195,8 +195,8 @@ public class boss7 : MonoBehaviour {
 		}
 		if(Time.time - lastHit >2){
 			hitByBall++;
-			float a = (float)(hitsToDestroy - hitByBall);
-			currentLife = a/hitsToDestroy;
+			float hitsLeft = hitsToDestroy - hitByBall;
+			currentLife = hitsLeft/hitsToDestroy;
 			
 			sounds.PlaybossTouched();
 			

@@ -89,19 +89,19 @@ public class boss8 : MonoBehaviour {
 	}
 	
 	void move(){
-		float amount = Time.deltaTime * 60;
+		float timeNormalise = Time.deltaTime * 60;
 		// While the score bonus is active the boss stands idle.
 		if(target!=null && !lvlMng.activeBonuses.ContainsKey(bonus.bonusName.score)){
 					// Holds about 0.8 units from the target, stepping away when closer. The step
 					// is scaled by deltaTime*60, so speed is per frame at 60 fps.
 					if(Vector3.Distance(transform.position,target.transform.position)>0.8f){
 						transform.LookAt(target.transform);
-						transform.Translate(Vector3.forward * 0.01f * speed * amount);
+						transform.Translate(Vector3.forward * 0.01f * speed * timeNormalise);
 					}
 					else {
 		
 						transform.LookAt(target.transform);
-						transform.Translate(-Vector3.forward * 0.01f * speed * amount);
+						transform.Translate(-Vector3.forward * 0.01f * speed * timeNormalise);
 					}
 					playAnim("walk");
 		} else playAnim("idle");
@@ -117,9 +117,9 @@ public class boss8 : MonoBehaviour {
 		// shootBeams fires when the tween completes. On boss level 5 the target yaw is a random
 		// whole number from 0 to 179.
 		if(Time.time - lastLazzer > lazzersCD){
-			GameObject g = Instantiate(lazzersPreparation, transform.position, transform.localRotation) as GameObject;
-			g.GetComponent<destroyAfter>().timeBeforeDestruct = lazerDuration/2;
-			g.transform.parent=transform;
+			GameObject prepa = Instantiate(lazzersPreparation, transform.position, transform.localRotation) as GameObject;
+			prepa.GetComponent<destroyAfter>().timeBeforeDestruct = lazerDuration/2;
+			prepa.transform.parent=transform;
 			
 			Hashtable ht = new Hashtable() ;
 			ht.Add("time",lazerDuration/2);
@@ -145,8 +145,8 @@ public class boss8 : MonoBehaviour {
 		if(!dead){
 			sounds.PlaybossLazzers();
 		
-			GameObject g = Instantiate(lazzers, transform.position, transform.localRotation) as GameObject;
-			g.GetComponent<destroyAfter>().timeBeforeDestruct = lazerDuration/2;
+			GameObject beam = Instantiate(lazzers, transform.position, transform.localRotation) as GameObject;
+			beam.GetComponent<destroyAfter>().timeBeforeDestruct = lazerDuration/2;
 			playAnim("laser");
 		}
 	}
@@ -197,9 +197,9 @@ public class boss8 : MonoBehaviour {
 		}
 		if((Time.time - this.lastHit)>2){
 			hitByBall++;
-			float life = hitsToDestroy - hitByBall;
+			float hitsLeft = hitsToDestroy - hitByBall;
 			// e.g. with 3 hits to destroy, one hit leaves 2/3.
-			currentLife = life / hitsToDestroy;
+			currentLife = hitsLeft / hitsToDestroy;
 			
 			sounds.PlaybossTouched();
 			
@@ -209,9 +209,9 @@ public class boss8 : MonoBehaviour {
 					// Phase 2 has several bosses, and only the last one to die advances the phase.
 					if(this.lvlMng.finalBossPhase==2) {
 						this.collider.enabled=false;
-						GameObject[] boss= GameObject.FindGameObjectsWithTag("boss");
+						GameObject[] bosses= GameObject.FindGameObjectsWithTag("boss");
 						int alive=0;
-						foreach(GameObject g in boss){
+						foreach(GameObject g in bosses){
 							if(!g.GetComponent<boss8>().dead) alive++;
 						}
 						if(alive==0) nextPhase();

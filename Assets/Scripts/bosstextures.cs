@@ -13,7 +13,7 @@ public class bosstextures : MonoBehaviour {
 		
 		// Textures are indexed by boss level minus one, so level 1 uses textures[0].
 		if(lvlMng.bossLevel>0){
-			foreach(Transform visual in transform.FindChild("Boss").transform){
+			foreach(Transform visual in transform.FindChild("Boss")){
 				if(visual.name.Contains("bosstitan")){
 					visual.renderer.material.mainTexture = textures[lvlMng.bossLevel-1];
 				}

@@ -60,16 +60,16 @@ public class enemy : MonoBehaviour {
 	}
 	
 	void move(){
-		float amount = Time.deltaTime * 60;
+		float timeNormalise = Time.deltaTime * 60;
 		if(target!=null && !lvlMng.activeBonuses.ContainsKey(bonus.bonusName.score)){
 					if(Vector3.Distance(transform.position,target.transform.position)>0.8f){
 						transform.LookAt(target.transform);
-						transform.Translate(Vector3.forward * 0.01f * speed * amount);
+						transform.Translate(Vector3.forward * 0.01f * speed * timeNormalise);
 					}
 					else {
 		
 						transform.LookAt(target.transform);
-						transform.Translate(-Vector3.forward * 0.01f * speed * amount);
+						transform.Translate(-Vector3.forward * 0.01f * speed * timeNormalise);
 					}
 					playAnim("walk");
 		} else playAnim("idle");
