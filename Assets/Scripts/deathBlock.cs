@@ -23,14 +23,14 @@ public class deathBlock : MonoBehaviour {
 		if((Time.time - lastMove)>movePeriod && lvlMng.isPlaying){
 			if(movingTop){
 				// Grid is indexed [x, y]. A cell value of 0 lets the block move into it.
-				if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y+1]==0){
+				if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y+1]==(int)enumType.air){
 					moveUp();
 				}else{
 					movingTop=false;
 					moveDown();
 				}
 			}else{
-				if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y-1]==0){
+				if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y-1]==(int)enumType.air){
 					moveDown();
 				}else{
 					movingTop=true;
@@ -70,13 +70,13 @@ public class deathBlock : MonoBehaviour {
 	/// heads back.
 	/// </summary>
 	void checkObstacleTop(){
-		if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y]!=0){
+		if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y]!=(int)enumType.air){
 			moveDown();
 		}
 	}
 	
 	void checkObstacleBot(){
-		if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y]!=0){
+		if(lvlMng.getCurrentLevel().grid[(int)b.position.x, (int)b.position.y]!=(int)enumType.air){
 			moveUp();
 		}
 	}

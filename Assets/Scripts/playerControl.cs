@@ -77,7 +77,7 @@ public class playerControl : MonoBehaviour {
 		joystickManager = joystick.GetComponent<VirtualJoystickRegion>();
 		joystickManager.DisableJoystick();
 		lvlMng = GameObject.FindGameObjectWithTag("levelManager").GetComponent<levelManager>();
-		sounds = (SoundController) GameObject.Find("SoundController").GetComponent<SoundController>();
+		sounds = GameObject.Find("SoundController").GetComponent<SoundController>();
 		activationTimer = Time.time;
 		controller = GetComponent<CharacterController>();
 		
@@ -255,14 +255,14 @@ public class playerControl : MonoBehaviour {
 		{
 			// These IDs must match the list in checkCollision, or trigger push-back and grid
 			// blocking will disagree.
-			ArrayList collisionBlocksIDs= new ArrayList();
-			collisionBlocksIDs.Add(0);
-			collisionBlocksIDs.Add(6);
-			collisionBlocksIDs.Add(14);
-			collisionBlocksIDs.Add(16);
-			collisionBlocksIDs.Add(17);
+			ArrayList passableBlockIDs= new ArrayList();
+			passableBlockIDs.Add((int)enumType.air);
+			passableBlockIDs.Add(6);
+			passableBlockIDs.Add(14);
+			passableBlockIDs.Add(16);
+			passableBlockIDs.Add(17);
 			
-			if(!collisionBlocksIDs.Contains(hit.transform.GetComponent<block>().blockType))
+			if(!passableBlockIDs.Contains(hit.transform.GetComponent<block>().blockType))
 			{
 				float offsetX = 0.0f;
 				float offsetZ = 0.0f;
@@ -447,9 +447,6 @@ public class playerControl : MonoBehaviour {
 			return;
 		}
 		
-		float speed = 0.1f;
-		speed = speed*Time.deltaTime*60;
-		
 		float step = 0.001f;
 		
 
@@ -537,28 +534,28 @@ public class playerControl : MonoBehaviour {
 	/// </summary>
 	bool checkCollision(int x, int z)
 	{
-		bool check = true;
+		bool blocked = true;
 		
-		ArrayList collisionBlocksIDs= new ArrayList();
-		collisionBlocksIDs.Add(0);
-		collisionBlocksIDs.Add(6);
-		collisionBlocksIDs.Add(14);
-		collisionBlocksIDs.Add(16);
-		collisionBlocksIDs.Add(17);
+		ArrayList passableBlockIDs= new ArrayList();
+		passableBlockIDs.Add((int)enumType.air);
+		passableBlockIDs.Add(6);
+		passableBlockIDs.Add(14);
+		passableBlockIDs.Add(16);
+		passableBlockIDs.Add(17);
 		
 		// A cell is passable only if its grid value is in this list; every other value, including
 		// unlisted ones, blocks the move.
-		if(collisionBlocksIDs.Contains(lvlMng.getCurrentLevel().grid[x,z])) check = false;
+		if(passableBlockIDs.Contains(lvlMng.getCurrentLevel().grid[x,z])) blocked = false;
 
 		
 		// While the electric bonus is active, grid value 7 also becomes passable.
 		if(electric){
-			ArrayList collisionBlocksIDs2= new ArrayList();
-			collisionBlocksIDs2.Add(7);
-			if(collisionBlocksIDs2.Contains(lvlMng.getCurrentLevel().grid[x,z])) check = false;
+			ArrayList electricPassableIDs= new ArrayList();
+			electricPassableIDs.Add(7);
+			if(electricPassableIDs.Contains(lvlMng.getCurrentLevel().grid[x,z])) blocked = false;
 		}
 		
-		return check;
+		return blocked;
 	}
 	
 	void moveAnim(int dir)
