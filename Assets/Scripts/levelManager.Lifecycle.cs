@@ -45,9 +45,9 @@ public partial class levelManager : MonoBehaviour
 		loadLevelFile ();
 
 		//bonus
-		activeBonuses = new System.Collections.Hashtable ();
-		availableBonuses = new System.Collections.Hashtable ();
-		deletableBonuses = new System.Collections.Hashtable ();
+		activeBonuses = new Hashtable ();
+		availableBonuses = new Hashtable ();
+		deletableBonuses = new Hashtable ();
 		// Each bonus starts with three charges; the Update key checks read these counts as ints.
 		availableBonuses.Add (bonus.bonusName.fireball, 3);
 		availableBonuses.Add (bonus.bonusName.multiball, 3);

@@ -84,33 +84,33 @@ public partial class levelManager : MonoBehaviour
 		GUI.color = new Color(1,1,1,1);
 		GUI.color = new Color(1,1,1,1);
 		counter = 0;
-		foreach(bonus t in activeBonuses.Values)
+		foreach(bonus activeBonus in activeBonuses.Values)
 		{
 			
 			//affichage de l'icone bonus
-			Texture2D objBonus = bgFilter;
-			if(t.bonustype == bonus.bonusName.fireball) {objBonus = bonusIcons[0]; }
-			if(t.bonustype == bonus.bonusName.electric) { objBonus = bonusIcons[1];}
-			if(t.bonustype == bonus.bonusName.multiball) { objBonus = bonusIcons[2];}
-			if(t.bonustype == bonus.bonusName.score) { objBonus = bonusIcons[3];}
+			Texture2D bonusIcon = bgFilter;
+			if(activeBonus.bonustype == bonus.bonusName.fireball) {bonusIcon = bonusIcons[0]; }
+			if(activeBonus.bonustype == bonus.bonusName.electric) { bonusIcon = bonusIcons[1];}
+			if(activeBonus.bonustype == bonus.bonusName.multiball) { bonusIcon = bonusIcons[2];}
+			if(activeBonus.bonustype == bonus.bonusName.score) { bonusIcon = bonusIcons[3];}
 			
 			// Each active bonus row sits 20% of the bar area higher than the one before it,
 			// starting at the 80% mark.
-			GUI.DrawTexture(new Rect(barsRect.x + barsRect.width * 0.07f, barsRect.y + (barsRect.height*0.8f) - ((barsRect.height*0.2f)*counter), barsRect.height*0.2f, barsRect.height*0.2f),objBonus);
+			GUI.DrawTexture(new Rect(barsRect.x + barsRect.width * 0.07f, barsRect.y + (barsRect.height*0.8f) - ((barsRect.height*0.2f)*counter), barsRect.height*0.2f, barsRect.height*0.2f),bonusIcon);
 
 			//affichage de la barre de progression
-			Texture2D objBar = bgFilter;
-			if(t.bonustype == bonus.bonusName.fireball) {objBar = bonusBars[0]; }
-			if(t.bonustype == bonus.bonusName.electric) { objBar = bonusBars[1];}
-			if(t.bonustype == bonus.bonusName.multiball) { objBar = bonusBars[2];}
-			if(t.bonustype == bonus.bonusName.score) { objBar = bonusBars[3];}
+			Texture2D barTexture = bgFilter;
+			if(activeBonus.bonustype == bonus.bonusName.fireball) {barTexture = bonusBars[0]; }
+			if(activeBonus.bonustype == bonus.bonusName.electric) { barTexture = bonusBars[1];}
+			if(activeBonus.bonustype == bonus.bonusName.multiball) { barTexture = bonusBars[2];}
+			if(activeBonus.bonustype == bonus.bonusName.score) { barTexture = bonusBars[3];}
 
-			float currentTimeBonus =  Time.time - t.startTime;
+			float currentTimeBonus =  Time.time - activeBonus.startTime;
 
 			GUI.DrawTexture(new Rect(barsRect.x + barsRect.width * 0.19f, barsRect.y + (barsRect.height*0.8f) - ((barsRect.height*0.2f)*counter), barsRect.width*0.79f, barsRect.height*0.18f),emptyBonusBar);
 			// The fill shrinks as the bonus runs out. Example: 3 seconds into a 10-second bonus,
 			// it fills 70% of 0.78 of the width.
-			GUI.DrawTexture(new Rect(barsRect.x + barsRect.width * 0.195f , barsRect.y + (barsRect.height*0.8f) - ((barsRect.height*0.2f)*counter), barsRect.width*0.78f * (1-currentTimeBonus/t.duration), barsRect.height*0.18f),objBar,ScaleMode.StretchToFill);
+			GUI.DrawTexture(new Rect(barsRect.x + barsRect.width * 0.195f , barsRect.y + (barsRect.height*0.8f) - ((barsRect.height*0.2f)*counter), barsRect.width*0.78f * (1-currentTimeBonus/activeBonus.duration), barsRect.height*0.18f),barTexture,ScaleMode.StretchToFill);
 			GUI.DrawTexture(new Rect(barsRect.x + barsRect.width * 0.19f , barsRect.y + (barsRect.height*0.8f) - ((barsRect.height*0.2f)*counter), barsRect.width*0.79f, barsRect.height*0.18f),topBonusBar);
 
 			counter++;
@@ -181,9 +181,8 @@ public partial class levelManager : MonoBehaviour
 		GUI.Label(new Rect(buttonCont.x , buttonCont.y, buttonCont.width * 0.8f, buttonCont.height),texts.continued,GUITextsStyleFat);
 		
 		//bouton CAM 2D3D
-		Camera cam = Camera.main;
 		
-		bool cam3D = (cam.GetComponent<cameraControl>()).cam3D;
+		bool cam3D = Camera.main.GetComponent<cameraControl>().cam3D;
 		GUIStyle styleCam;
 		if(cam3D) {styleCam = cam3DStyle;}
 		else {styleCam = cam2DStyle;}
@@ -229,13 +228,13 @@ public partial class levelManager : MonoBehaviour
 	
 	void displayVictoryScreen()
 	{
-		Rect rPauseBg = new Rect(Screen.width*0.2f,Screen.height*0.15f,Screen.width*0.6f,Screen.height*0.57f);
+		Rect rVictoryBg = new Rect(Screen.width*0.2f,Screen.height*0.15f,Screen.width*0.6f,Screen.height*0.57f);
 		
-		if(bossLevel <= 0) {GUI.DrawTexture(rPauseBg,victoryBg);}
-		else {GUI.DrawTexture(rPauseBg,victoryBossBg);}
+		if(bossLevel <= 0) {GUI.DrawTexture(rVictoryBg,victoryBg);}
+		else {GUI.DrawTexture(rVictoryBg,victoryBossBg);}
 		
 		string levelInfo = string.Empty;
-		Rect rectLevel = new Rect(rPauseBg.x + rPauseBg.width * 0.2f, rPauseBg.y + rPauseBg.height * 0.22f, rPauseBg.width * 0.25f, rPauseBg.height * 0.2f);
+		Rect rectLevel = new Rect(rVictoryBg.x + rVictoryBg.width * 0.2f, rVictoryBg.y + rVictoryBg.height * 0.22f, rVictoryBg.width * 0.25f, rVictoryBg.height * 0.2f);
 		if(bossLevel <= 0)
 		{
 			levelInfo = texts.level+" "+getCurrentLevel().num.ToString(); 
@@ -243,68 +242,68 @@ public partial class levelManager : MonoBehaviour
 		else
 		{
 			levelInfo = texts.worldOver;
-			rectLevel = new Rect(rPauseBg.x + rPauseBg.width * 0.51f, rPauseBg.y + rPauseBg.height * 0.25f, rPauseBg.width * 0.32f, rPauseBg.height * 0.2f);
+			rectLevel = new Rect(rVictoryBg.x + rVictoryBg.width * 0.51f, rVictoryBg.y + rVictoryBg.height * 0.25f, rVictoryBg.width * 0.32f, rVictoryBg.height * 0.2f);
 		}
 		
 		GUI.Label(rectLevel,levelInfo,GUITextsStyle);
 		
 		string chronoTime = winTime.ToString("0.000").Replace('.','"');
 				
-		Rect rectTime = new Rect(rPauseBg.x + rPauseBg.width * 0.55f, rPauseBg.y + rPauseBg.height * 0.22f, rPauseBg.width * 0.25f, rPauseBg.height * 0.2f);
+		Rect rectTime = new Rect(rVictoryBg.x + rVictoryBg.width * 0.55f, rVictoryBg.y + rVictoryBg.height * 0.22f, rVictoryBg.width * 0.25f, rVictoryBg.height * 0.2f);
 		
 		if(bossLevel > 0)
 		{
-			rectTime = new Rect(rPauseBg.x + rPauseBg.width * 0.51f, rPauseBg.y + rPauseBg.height * 0.33f, rPauseBg.width * 0.32f, rPauseBg.height * 0.2f);
+			rectTime = new Rect(rVictoryBg.x + rVictoryBg.width * 0.51f, rVictoryBg.y + rVictoryBg.height * 0.33f, rVictoryBg.width * 0.32f, rVictoryBg.height * 0.2f);
 		}
 		GUI.Label(rectTime,chronoTime,GUITextsStyle);
 
 		if(bossLevel <= 0)
 		{
-			bool blockOrTimeScored = getCurrentLevel().isBlockScored;
+			bool blockScored = getCurrentLevel().isBlockScored;
 			Texture2D blockOrTimeIcon;
 			string blockOrTimeTxt;
 
-			GUIStyle fdlFade = new GUIStyle(GUITextsStyle);
-			fdlFade.alignment = TextAnchor.MiddleLeft;
-			GUIStyle fdlRed = new GUIStyle(fdlFade);
-			fdlRed.normal.textColor = new Color(0.9f,0.2f,0.2f,1);
+			GUIStyle goalStyle = new GUIStyle(GUITextsStyle);
+			goalStyle.alignment = TextAnchor.MiddleLeft;
+			GUIStyle missedGoalStyle = new GUIStyle(goalStyle);
+			missedGoalStyle.normal.textColor = new Color(0.9f,0.2f,0.2f,1);
 
-			if(blockOrTimeScored) {blockOrTimeIcon = ico_block; blockOrTimeTxt = " x ";}
+			if(blockScored) {blockOrTimeIcon = ico_block; blockOrTimeTxt = " x ";}
 			else {blockOrTimeIcon = ico_timer; blockOrTimeTxt = "< ";}
 			for(int i = 0;i < 3;i++)
 			{
-				GUIStyle currentStyle = fdlFade;
+				GUIStyle currentStyle = goalStyle;
 				// The stars before the earned count are lit. Goals not reached show their value in
 				// red.
 				if(stars > i)
 				{
-					GUI.DrawTexture(new Rect(rPauseBg.x + rPauseBg.width * (0.21f + i * 0.23f), rPauseBg.y + rPauseBg.height * 0.36f, rPauseBg.width * 0.12f, rPauseBg.height * 0.17f),starActive);
+					GUI.DrawTexture(new Rect(rVictoryBg.x + rVictoryBg.width * (0.21f + i * 0.23f), rVictoryBg.y + rVictoryBg.height * 0.36f, rVictoryBg.width * 0.12f, rVictoryBg.height * 0.17f),starActive);
 				}
 				else
 				{
-					currentStyle = fdlRed;
-					GUI.DrawTexture(new Rect(rPauseBg.x + rPauseBg.width * (0.21f + i * 0.23f), rPauseBg.y + rPauseBg.height * 0.36f, rPauseBg.width * 0.12f, rPauseBg.height * 0.17f),starUnactive);
+					currentStyle = missedGoalStyle;
+					GUI.DrawTexture(new Rect(rVictoryBg.x + rVictoryBg.width * (0.21f + i * 0.23f), rVictoryBg.y + rVictoryBg.height * 0.36f, rVictoryBg.width * 0.12f, rVictoryBg.height * 0.17f),starUnactive);
 				}
 				
-				GUI.DrawTexture(new Rect(rPauseBg.x + rPauseBg.width * (0.18f + i * 0.23f), rPauseBg.y + rPauseBg.height * 0.53f, rPauseBg.width * 0.06f, rPauseBg.height * 0.085f),blockOrTimeIcon);
-				GUI.Label(new Rect(rPauseBg.x + rPauseBg.width * (0.24f + i * 0.23f), rPauseBg.y + rPauseBg.height * 0.53f, rPauseBg.width * 0.12f, rPauseBg.height * 0.10f), blockOrTimeTxt+objective[i].ToString(),currentStyle);
+				GUI.DrawTexture(new Rect(rVictoryBg.x + rVictoryBg.width * (0.18f + i * 0.23f), rVictoryBg.y + rVictoryBg.height * 0.53f, rVictoryBg.width * 0.06f, rVictoryBg.height * 0.085f),blockOrTimeIcon);
+				GUI.Label(new Rect(rVictoryBg.x + rVictoryBg.width * (0.24f + i * 0.23f), rVictoryBg.y + rVictoryBg.height * 0.53f, rVictoryBg.width * 0.12f, rVictoryBg.height * 0.10f), blockOrTimeTxt+objective[i].ToString(),currentStyle);
 			}
 			
-			GUI.Label(new Rect(rPauseBg.x + rPauseBg.width * 0.4f, rPauseBg.y + rPauseBg.height * 0.67f, rPauseBg.width * 0.12f, rPauseBg.height * 0.10f),"Best : ",GUITextsStyle);
+			GUI.Label(new Rect(rVictoryBg.x + rVictoryBg.width * 0.4f, rVictoryBg.y + rVictoryBg.height * 0.67f, rVictoryBg.width * 0.12f, rVictoryBg.height * 0.10f),"Best : ",GUITextsStyle);
 			
 			for(int i = 0;i < 3;i++)
 			{
 				// Reads the saved best value, which the setScoreLevel call in WaitForEnd may
 				// already have updated for this run.
-				int bestLevel = PlayerData.getStars(getCurrentLevel().num);
+				int bestStars = PlayerData.getStars(getCurrentLevel().num);
 				
-				if(bestLevel > i)
+				if(bestStars > i)
 				{
-					GUI.DrawTexture(new Rect(rPauseBg.x + rPauseBg.width * (0.55f + i * 0.08f), rPauseBg.y + rPauseBg.height * 0.67f, rPauseBg.width * 0.06f, rPauseBg.height * 0.085f),starActive);
+					GUI.DrawTexture(new Rect(rVictoryBg.x + rVictoryBg.width * (0.55f + i * 0.08f), rVictoryBg.y + rVictoryBg.height * 0.67f, rVictoryBg.width * 0.06f, rVictoryBg.height * 0.085f),starActive);
 				}
 				else
 				{
-					GUI.DrawTexture(new Rect(rPauseBg.x + rPauseBg.width * (0.55f + i * 0.08f), rPauseBg.y + rPauseBg.height * 0.67f, rPauseBg.width * 0.06f, rPauseBg.height * 0.085f),starUnactive);
+					GUI.DrawTexture(new Rect(rVictoryBg.x + rVictoryBg.width * (0.55f + i * 0.08f), rVictoryBg.y + rVictoryBg.height * 0.67f, rVictoryBg.width * 0.06f, rVictoryBg.height * 0.085f),starUnactive);
 				}
 			}
 		}
@@ -312,11 +311,11 @@ public partial class levelManager : MonoBehaviour
 		float sizeX = 0.1f;
 		float sizeY = 0.13f;
 
-		Rect quitRect = new Rect(rPauseBg.x + rPauseBg.width * 0.225f, rPauseBg.y + rPauseBg.height * 0.82f, rPauseBg.width * sizeX, rPauseBg.height * sizeY);
+		Rect quitRect = new Rect(rVictoryBg.x + rVictoryBg.width * 0.225f, rVictoryBg.y + rVictoryBg.height * 0.82f, rVictoryBg.width * sizeX, rVictoryBg.height * sizeY);
 		
 		if(bossLevel > 0)
 		{
-			quitRect = new Rect(rPauseBg.x + rPauseBg.width * 0.53f, rPauseBg.y + rPauseBg.height * 0.68f, rPauseBg.width * sizeX, rPauseBg.height * sizeY);
+			quitRect = new Rect(rVictoryBg.x + rVictoryBg.width * 0.53f, rVictoryBg.y + rVictoryBg.height * 0.68f, rVictoryBg.width * sizeX, rVictoryBg.height * sizeY);
 		}
 		
 		if(GUI.Button(quitRect, string.Empty, GUIExitButton))
@@ -327,11 +326,11 @@ public partial class levelManager : MonoBehaviour
 			winScreen = false;
 		}
 		
-		Rect replayRect = new Rect(rPauseBg.x + rPauseBg.width * 0.42f, rPauseBg.y + rPauseBg.height * 0.82f, rPauseBg.width * sizeX, rPauseBg.height * sizeY);
+		Rect replayRect = new Rect(rVictoryBg.x + rVictoryBg.width * 0.42f, rVictoryBg.y + rVictoryBg.height * 0.82f, rVictoryBg.width * sizeX, rVictoryBg.height * sizeY);
 	
 		if(bossLevel > 0)
 		{
-			replayRect = new Rect(rPauseBg.x + rPauseBg.width * 0.67f, rPauseBg.y + rPauseBg.height * 0.68f, rPauseBg.width * sizeX, rPauseBg.height * sizeY);
+			replayRect = new Rect(rVictoryBg.x + rVictoryBg.width * 0.67f, rVictoryBg.y + rVictoryBg.height * 0.68f, rVictoryBg.width * sizeX, rVictoryBg.height * sizeY);
 		}
 		if(GUI.Button(replayRect,string.Empty,GUIReplayButton))
 		{
@@ -339,11 +338,11 @@ public partial class levelManager : MonoBehaviour
 			winScreen = false;
 		}
 		
-			Rect nextRect = new Rect(rPauseBg.x + rPauseBg.width * 0.63f, rPauseBg.y + rPauseBg.height * 0.82f, rPauseBg.width * sizeX, rPauseBg.height * sizeY);
+			Rect nextRect = new Rect(rVictoryBg.x + rVictoryBg.width * 0.63f, rVictoryBg.y + rVictoryBg.height * 0.82f, rVictoryBg.width * sizeX, rVictoryBg.height * sizeY);
 
 			if(bossLevel > 0)
 			{
-				nextRect = new Rect(rPauseBg.x + rPauseBg.width * 0.57f, rPauseBg.y + rPauseBg.height * 0.45f, rPauseBg.width * sizeX * 1.5f, rPauseBg.height * sizeY * 1.5f);
+				nextRect = new Rect(rVictoryBg.x + rVictoryBg.width * 0.57f, rVictoryBg.y + rVictoryBg.height * 0.45f, rVictoryBg.width * sizeX * 1.5f, rVictoryBg.height * sizeY * 1.5f);
 			}
 			
 			// The next button only appears while bossLevel is at most numberOfBosses, or on
@@ -357,7 +356,7 @@ public partial class levelManager : MonoBehaviour
 					{
 						// Winning boss 8 leads to the outro scene. Other bosses return to the
 						// world menu.
-						if(bossLevel == 8)
+						if(bossLevel == numberOfBosses)
 						{
 							async = Application.LoadLevelAsync ("outro");
 							winScreen = false;
@@ -384,12 +383,12 @@ public partial class levelManager : MonoBehaviour
 	
 	void displayDefeatScreen()
 	{
-		Rect rPauseBg = new Rect(Screen.width*0.2f,Screen.height*0.1f,Screen.width*0.6f,Screen.height*0.6f);
+		Rect rDefeatBg = new Rect(Screen.width*0.2f,Screen.height*0.1f,Screen.width*0.6f,Screen.height*0.6f);
 		
-		GUI.DrawTexture(rPauseBg,loseBg);
+		GUI.DrawTexture(rDefeatBg,loseBg);
 		
-		Rect exitR = new Rect(rPauseBg.x + rPauseBg.width * 0.66f, rPauseBg.y + rPauseBg.height * 0.38f, rPauseBg.width * 0.15f, rPauseBg.width * 0.15f);
-		Rect replayR = new Rect(rPauseBg.x + rPauseBg.width * 0.52f, rPauseBg.y + rPauseBg.height * 0.38f, rPauseBg.width * 0.15f, rPauseBg.width * 0.15f);
+		Rect exitR = new Rect(rDefeatBg.x + rDefeatBg.width * 0.66f, rDefeatBg.y + rDefeatBg.height * 0.38f, rDefeatBg.width * 0.15f, rDefeatBg.width * 0.15f);
+		Rect replayR = new Rect(rDefeatBg.x + rDefeatBg.width * 0.52f, rDefeatBg.y + rDefeatBg.height * 0.38f, rDefeatBg.width * 0.15f, rDefeatBg.width * 0.15f);
 		if(GUI.Button(replayR,string.Empty,GUIReplayButton))
 		{
 			replay();
@@ -424,7 +423,7 @@ public partial class levelManager : MonoBehaviour
 				// Codes not listed below leave the cell at 0, the same value that code "04" gives.
 				if(currentBlock == "00")
 				{
-					gridToSend[x,y] = 4;
+					gridToSend[x,y] = (int)enumType.hardBlock;
 				}
 				else if(currentBlock == "01")
 				{
@@ -445,7 +444,7 @@ public partial class levelManager : MonoBehaviour
 				}
 				else if(currentBlock == "04")
 				{
-					gridToSend[x,y] = 0;
+					gridToSend[x,y] = (int)enumType.air;
 				}
 				else if(currentBlock == "09")
 				{
@@ -467,7 +466,7 @@ public partial class levelManager : MonoBehaviour
 				}
 				else if(currentBlock == "0F")
 				{
-					gridToSend[x,y] = 9;
+					gridToSend[x,y] = (int)enumType.laserOff;
 				}
 				else if(currentBlock == "10")
 				{
@@ -507,7 +506,7 @@ public partial class levelManager : MonoBehaviour
 				}
 				else if(currentBlock == "1F")
 				{
-					gridToSend[x,y] = 18;
+					gridToSend[x,y] = (int)enumType.movableBlock;
 					tuto.tryAddTuto(enumTuto.MovableBlock);
 				}
 				else if(currentBlock == "20")
@@ -547,7 +546,7 @@ public partial class levelManager : MonoBehaviour
 				   scriptBlc.position.y <= y + sizeY &&
 				   scriptBlc.blockType != 666 &&
 				   scriptBlc.blockType != 3 &&
-				   scriptBlc.blockType != 4)
+				   scriptBlc.blockType != (int)enumType.hardBlock)
 				{
 					// Sets repop to 0 before the destroy message is sent.
 					scriptBlc.repop = 0;
@@ -557,8 +556,8 @@ public partial class levelManager : MonoBehaviour
 		}
 		
 		// Win blocks live under a separate parent, so they need their own pass.
-		GameObject blocksW = GameObject.Find("BlocksToWin");
-		foreach (Transform child in blocksW.transform)
+		GameObject blocksToWin = GameObject.Find("BlocksToWin");
+		foreach (Transform child in blocksToWin.transform)
 		{
 			if(child.GetComponent<block>() != null)
 			{
@@ -569,7 +568,7 @@ public partial class levelManager : MonoBehaviour
 				   scriptBlc.position.y <= y + sizeY &&
 				   scriptBlc.blockType != 666 &&
 				   scriptBlc.blockType != 3 &&
-				   scriptBlc.blockType != 4)
+				   scriptBlc.blockType != (int)enumType.hardBlock)
 				{
 					scriptBlc.repop = 0;
 					scriptBlc.SendMessage("destroyBlock",SendMessageOptions.DontRequireReceiver);
@@ -650,7 +649,7 @@ public partial class levelManager : MonoBehaviour
 	public bool isHM()
 	{
 		// Only a difficulty of 1 counts as hard mode.
-		return (difficulty == 1) ? true : false;
+		return difficulty == 1;
 	}
 
 	
@@ -666,7 +665,6 @@ public partial class levelManager : MonoBehaviour
 		// stays 0 for them.
 		if(getCurrentLevel().num < 1000)
 		{
-			float completion = 0;
 			float scoreTime = winTime;
 			if(difficulty == 0)
 			{
@@ -674,7 +672,6 @@ public partial class levelManager : MonoBehaviour
 				{
 					float total = getCurrentLevel().destroyableBlocks;
 					float destroyeBlocks = (total - getRemainingBlocks()) * 1.5f;
-					completion = (destroyeBlocks/total)*100;
 					// In easy mode destroyed blocks are weighted by 1.5 and each goal is divided
 					// by 1.5; the stars compare the weighted count with the goals. Example: total
 					// 100 gives goals 27, 48, 66; destroying 40 blocks counts 60, which earns two
@@ -688,10 +685,8 @@ public partial class levelManager : MonoBehaviour
 				}
 				else
 				{
-					// Times under the perfect time are raised to it, so finishing early gives no
-					// extra completion.
+					// Times under the perfect time are raised to it.
 					if(scoreTime < getCurrentLevel().perfectTime) {scoreTime =  getCurrentLevel().perfectTime;}
-					completion += 100 - (scoreTime - getCurrentLevel().perfectTime) / 2;
 					// Time goals are in seconds added to the perfect time. Example: perfect time
 					// 30 gives 150, 88 and 34, and each finish at or under a goal earns one star.
 					objective[0] = Mathf.CeilToInt(120 + getCurrentLevel().perfectTime);
@@ -709,7 +704,6 @@ public partial class levelManager : MonoBehaviour
 				{
 					float total = getCurrentLevel().destroyableBlocks;
 					float destroyeBlocks = (total - getRemainingBlocks());
-					completion = (destroyeBlocks/total)*100;
 					// The goals are block counts, compared with the blocks destroyed. Example:
 					// total 100 gives goals 40, 71, 98, so destroying 71 blocks earns two stars.
 					objective[0] = Mathf.CeilToInt(0.4f * total);
@@ -722,7 +716,6 @@ public partial class levelManager : MonoBehaviour
 				else
 				{
 					if(scoreTime < getCurrentLevel().perfectTime) {scoreTime =  getCurrentLevel().perfectTime;}
-					completion += 100 - (scoreTime - (getCurrentLevel().perfectTime-4)) / 2;
 					// Every time goal here is 4 seconds longer than in easy mode. Example: perfect
 					// time 30 gives 154, 92 and 38.
 					objective[0] = Mathf.CeilToInt(120 + getCurrentLevel().perfectTime+4);
