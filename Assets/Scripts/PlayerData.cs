@@ -94,7 +94,7 @@ public class PlayerData : MonoBehaviour
             if (i % 10 == 1 && lives[i] < nbLives)
                 lives[i] = nbLives;
         }
-        livesHM[1] = 9;
+        livesHM[1] = nbLives;
         saveProgression();
     }
     private static void loadProgression()
@@ -134,8 +134,8 @@ public class PlayerData : MonoBehaviour
         }
 
         language = EncryptedPlayerPrefs.GetInt("Language");
-        hardModeUnlocked = EncryptedPlayerPrefs.GetInt("hardMode")==1 ? true : false;
-        mute = EncryptedPlayerPrefs.GetInt("mute")==1 ? true : false;
+        hardModeUnlocked = EncryptedPlayerPrefs.GetInt("hardMode")==1;
+        mute = EncryptedPlayerPrefs.GetInt("mute")==1;
 
         enemyKilled = EncryptedPlayerPrefs.GetInt("enemyKilled");
         blockDestroyed = EncryptedPlayerPrefs.GetInt("blockDestroyed");
@@ -175,7 +175,7 @@ public class PlayerData : MonoBehaviour
             {
                 // Saves a score that is positive and either the first real score (stored value 1
                 // or less) or lower than the best so far.
-                if (score > 0 && ((float)progression.GetValue(level) <= 1 || score < (float)progression.GetValue(level)))
+                if (score > 0 && (progression[level] <= 1 || score < progression[level]))
                 {
                     progression[level] = score;
                     EncryptedPlayerPrefs.SetFloat("level" + level + "score", progression[level]);
@@ -185,19 +185,19 @@ public class PlayerData : MonoBehaviour
                 if (level < nbLevels && level % 10 != 0)
                 {
                     // Sets 1 only when still 0, so an existing best score is never reset.
-                    if ((float)progression.GetValue(level + 1) == 0)
+                    if (progression[level + 1] == 0)
                     {
                         progression[level + 1] = 1;
                         EncryptedPlayerPrefs.SetFloat("level" + (level + 1) + "score", 1);
                     }
                 }
 
-                if (star > (int)stars.GetValue(level))
+                if (star > stars[level])
                 {
                     stars[level] = star;
                     EncryptedPlayerPrefs.SetInt("level" + level + "stars", stars[level]);
                 }
-                if (level <= nbLevels && live > (int)lives.GetValue(level))
+                if (level <= nbLevels && live > lives[level])
                 {
                     lives[level] = live;
                     EncryptedPlayerPrefs.SetInt("level" + level + "lives", lives[level]);
@@ -205,14 +205,14 @@ public class PlayerData : MonoBehaviour
                 if (level <= nbLevels && level % 10 == 0)
                 {
                     // Finishing a world's tenth level unlocks its boss: level 30 unlocks boss 3.
-                    if ((float)progressionBosses.GetValue(level / 10) == 0)
+                    if (progressionBosses[level / 10] == 0)
                         progressionBosses[level / 10] = 1;
                 }
                 
             }
             else
             {
-                if (score > 0 && ((float)progressionBosses.GetValue(level - 1000) <= 1 || score < (float)progressionBosses.GetValue(level - 1000)))
+                if (score > 0 && (progressionBosses[level - 1000] <= 1 || score < progressionBosses[level - 1000]))
                 {
                     progressionBosses[level - 1000] = score;
                     EncryptedPlayerPrefs.SetFloat("boss" + (level - 1000) + "score", progressionBosses[level - 1000]);
@@ -223,7 +223,7 @@ public class PlayerData : MonoBehaviour
                 {
                     // Beating boss n unlocks level n*10+1, e.g. boss 2 unlocks level 21. The last
                     // boss has no next world.
-                    if ((float)progression.GetValue((level - 1000) * 10+1) == 0)
+                    if (progression[(level - 1000) * 10+1] == 0)
                     {
                         progression[(level - 1000) * 10 + 1] = 1;
                         EncryptedPlayerPrefs.SetFloat("level" + ((level - 1000) * 10 + 1) + "score", 1);
@@ -241,38 +241,38 @@ public class PlayerData : MonoBehaviour
         {
             if (level < 1000)
             {
-                if (score > 0 && ((float)progressionHM.GetValue(level) <= 1 || score < (float)progressionHM.GetValue(level)))
+                if (score > 0 && (progressionHM[level] <= 1 || score < progressionHM[level]))
                 {
                     progressionHM[level] = score;
                     EncryptedPlayerPrefs.SetFloat("levelHM" + level + "score", progressionHM[level]);
                 }
                 if (level < nbLevels && level % 10 != 0)
                 {
-                    if ((float)progressionHM.GetValue(level + 1) == 0)
+                    if (progressionHM[level + 1] == 0)
                     {
                         progressionHM[level + 1] = 1;
                         EncryptedPlayerPrefs.SetFloat("levelHM" + (level + 1) + "score", 1);
                     }
                 }
-                if (star > (int)starsHM.GetValue(level))
+                if (star > starsHM[level])
                 {
                     starsHM[level] = star;
                     EncryptedPlayerPrefs.SetInt("levelHM" + level + "stars", starsHM[level]);
                 }
-                if (level <= nbLevels && live > (int)livesHM.GetValue(level))
+                if (level <= nbLevels && live > livesHM[level])
                 {
                     livesHM[level] = live;
                     EncryptedPlayerPrefs.SetInt("levelHM" + level + "lives", livesHM[level]);
                 }
                 if (level <= nbLevels && level % 10 == 0)
                 {
-                    if ((float)progressionBossesHM.GetValue(level / 10) == 0)
+                    if (progressionBossesHM[level / 10] == 0)
                         progressionBossesHM[level / 10] = 1;
                 }
             }
             else
             {
-                if (score > 0 && ((float)progressionBossesHM.GetValue(level - 1000) <= 1 || score < (float)progressionBossesHM.GetValue(level - 1000)))
+                if (score > 0 && (progressionBossesHM[level - 1000] <= 1 || score < progressionBossesHM[level - 1000]))
                 {
                     progressionBossesHM[level - 1000] = score;
                     EncryptedPlayerPrefs.SetFloat("bossHM" + (level - 1000) + "score", progressionBossesHM[level - 1000]);
@@ -280,7 +280,7 @@ public class PlayerData : MonoBehaviour
                 // unlock first level of next world
                 if (level - 1000 < nbBosses)
                 {
-                    if ((float)progressionHM.GetValue((level - 1000) * 10 + 1) == 0)
+                    if (progressionHM[(level - 1000) * 10 + 1] == 0)
                     {
                         progressionHM[(level - 1000) * 10 + 1] = 1;
                         EncryptedPlayerPrefs.SetFloat("levelHM" + ((level - 1000) * 10 + 1) + "score", 1);
@@ -313,11 +313,11 @@ public class PlayerData : MonoBehaviour
     {
         if (isHardMode)
         {
-            return progressionHM[level]>0?true:false;
+            return progressionHM[level]>0;
         }
         else
         {
-            return progression[level]>0?true:false;
+            return progression[level]>0;
         }
     }
 
@@ -325,11 +325,11 @@ public class PlayerData : MonoBehaviour
     {
         if (isHardMode)
         {
-            return progressionBossesHM[boss] > 0 ? true : false;
+            return progressionBossesHM[boss] > 0;
         }
         else
         {
-            return progressionBosses[boss] > 0 ? true : false;
+            return progressionBosses[boss] > 0;
         }
     }
 
@@ -338,11 +338,11 @@ public class PlayerData : MonoBehaviour
         if (isHardMode)
         {
             // World w starts at level 10w-9: world 3 is level 21.
-            return progressionHM[(world*10)-9] > 0 ? true : false;
+            return progressionHM[(world*10)-9] > 0;
         }
         else
         {
-            return progression[(world * 10) - 9] > 0 ? true : false;
+            return progression[(world * 10) - 9] > 0;
         }
     }
 
@@ -449,7 +449,7 @@ public class PlayerData : MonoBehaviour
         {
             progression[i] = 10;
             stars[i] = 1;
-            lives[i] = 9;
+            lives[i] = nbLives;
             EncryptedPlayerPrefs.SetFloat("level" + i + "score", progression[i]);
             EncryptedPlayerPrefs.SetInt("level" + i + "stars", stars[i]);
             EncryptedPlayerPrefs.SetInt("level" + i + "lives", lives[i]);

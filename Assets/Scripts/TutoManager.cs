@@ -62,19 +62,19 @@ public class TutoManager : MonoBehaviour {
 	//This function set up the text variable in case the user changes the language setting.
 	public void SetTexts () {
 		// Any other value leaves texts unchanged.
-		if (EncryptedPlayerPrefs.GetInt("Language") == 0) { //0 = ENGLISH
+		if (EncryptedPlayerPrefs.GetInt("Language") == (int)menu.languages.EN) {
 			texts = GameObject.Find ("Texts-EN").GetComponent <Texts> ();
 		}
-		if (EncryptedPlayerPrefs.GetInt("Language") == 1) { //1 = FRENCH
+		if (EncryptedPlayerPrefs.GetInt("Language") == (int)menu.languages.FR) {
 			texts = GameObject.Find ("Texts-FR").GetComponent <Texts> ();
 		}
-		if (EncryptedPlayerPrefs.GetInt("Language") == 2) { //2 = GERMAN
+		if (EncryptedPlayerPrefs.GetInt("Language") == (int)menu.languages.DE) {
 			texts = GameObject.Find ("Texts-DE").GetComponent <Texts> ();
 		}
-		if (EncryptedPlayerPrefs.GetInt("Language") == 3) { //3 = ITALIAN
+		if (EncryptedPlayerPrefs.GetInt("Language") == (int)menu.languages.IT) {
 			texts = GameObject.Find ("Texts-IT").GetComponent <Texts> ();
 		}
-		if (EncryptedPlayerPrefs.GetInt("Language") == 4) { //4 = SPANISH
+		if (EncryptedPlayerPrefs.GetInt("Language") == (int)menu.languages.ES) {
 			texts = GameObject.Find ("Texts-ES").GetComponent <Texts> ();
 		}
 	}
@@ -84,12 +84,11 @@ public class TutoManager : MonoBehaviour {
 			// Uses the previous frame's tutoRect, so on the first frame the close button has size
 			// zero.
 			float ratio = tutoRect.width * 0.1f;
-			float ratioy = ratio;
 			tutoRect = new Rect (Screen.width * 0.25f, Screen.height * 0.25f, Screen.width * 0.5f, Screen.height * 0.5f);
 			arrowRectPlus = new Rect(Screen.width * 0.72f, Screen.height * 0.4f, Screen.width * 0.1f, Screen.height * 0.12f);
 			arrowRectMinus = new Rect(Screen.width * 0.18f, Screen.height * 0.4f, Screen.width * 0.1f, Screen.height * 0.12f);
 			
-			closeButton = new Rect (tutoRect.x + tutoRect.width - ratio * 1.5f, tutoRect.y + ratioy / 1.7f, ratio, ratioy);
+			closeButton = new Rect (tutoRect.x + tutoRect.width - ratio * 1.5f, tutoRect.y + ratio / 1.7f, ratio, ratio);
 			closeStyle = new GUIStyle ();
 			closeStyle.normal.background = Resources.Load (pathRoot + "Cross") as Texture2D;
 			closeStyle.hover.background = Resources.Load (pathRoot + "CrossHover") as Texture2D;
@@ -105,7 +104,7 @@ public class TutoManager : MonoBehaviour {
 				            	// enumTuto value has a texture under pathRoot.
 				            	while (displayTexture == null) {
 				            		displayWindowIndex = (displayWindowIndex + 1) % System.Enum.GetValues (typeof(enumTuto)).Length;
-					            	displayTexture = Resources.Load (pathRoot + (((enumTuto)displayWindowIndex)).ToString ()) as Texture2D;
+					            	displayTexture = Resources.Load (pathRoot + ((enumTuto)displayWindowIndex).ToString ()) as Texture2D;
 					            	}
 				            }
 				if (GUI.Button(arrowRectPlus, "", arrowStylePlus))

@@ -96,19 +96,19 @@ public class menu : MonoBehaviour
 			switch(PlayerPrefs.GetString("IOSlanguage","EN").ToUpper())
 			{
 			case "EN":
-				selectedLanguage=0;
+				selectedLanguage=(int)languages.EN;
 				break;
 			case "FR":
-				selectedLanguage=1;
+				selectedLanguage=(int)languages.FR;
 				break;
 			case "IT":
-				selectedLanguage=3;
+				selectedLanguage=(int)languages.IT;
 				break;
 			case "ES":
-				selectedLanguage=4;
+				selectedLanguage=(int)languages.ES;
 				break;
 			case "DE":
-				selectedLanguage=2;
+				selectedLanguage=(int)languages.DE;
 				break;
 			}
 		}
@@ -120,23 +120,23 @@ public class menu : MonoBehaviour
 		{
 			if(Application.systemLanguage==SystemLanguage.French)
 			{
-				selectedLanguage=1;
+				selectedLanguage=(int)languages.FR;
 			}
 			if(Application.systemLanguage==SystemLanguage.English)
 			{
-				selectedLanguage=0;
+				selectedLanguage=(int)languages.EN;
 			}
 			if(Application.systemLanguage==SystemLanguage.Spanish)
 			{
-				selectedLanguage=4;
+				selectedLanguage=(int)languages.ES;
 			}
 			if(Application.systemLanguage==SystemLanguage.German)
 			{
-				selectedLanguage=2;
+				selectedLanguage=(int)languages.DE;
 			}
 			if(Application.systemLanguage==SystemLanguage.Italian)
 			{
-				selectedLanguage=3;
+				selectedLanguage=(int)languages.IT;
 			}
 		}
 
@@ -183,23 +183,23 @@ public class menu : MonoBehaviour
 			switch(lang.text)
 			{
 			case "EN":
-				selectedLanguage=0;
+				selectedLanguage=(int)languages.EN;
 				langue="EN";
 				break;
 			case "FR":
-				selectedLanguage=1;
+				selectedLanguage=(int)languages.FR;
 				langue="FR";
 				break;
 			case "DE":
-				selectedLanguage=2;
+				selectedLanguage=(int)languages.DE;
 				langue="DE";
 				break;
 			case "IT":
-				selectedLanguage=3;
+				selectedLanguage=(int)languages.IT;
 				langue="IT";
 				break;
 			case "ES":
-				selectedLanguage=4;
+				selectedLanguage=(int)languages.ES;
 				langue="ES";
 				break;				
 			case "EFIGS":
