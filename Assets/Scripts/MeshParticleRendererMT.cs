@@ -179,8 +179,8 @@ public class MeshParticleRendererMT : MonoBehaviour
 				float zMax = Mathf.NegativeInfinity;
 				Vector3 Zero = Vector3.zero;
 				Vector3 One = Vector3.one;
-				Vector3 nx3 = Zero;
-				Vector4 nx4 = Vector4.zero;
+				Vector3 tangentXYZ = Zero;
+				Vector4 rotatedTangent = Vector4.zero;
 				int i = 0;
 				
 				for (i = 0; i < threadNumParts; i++) {
@@ -224,28 +224,26 @@ public class MeshParticleRendererMT : MonoBehaviour
 					}
 					
 					for (int v = 0; v < meshVerts.Length; v++) {
-						Vector3 vTransform = matrix.MultiplyPoint3x4 (meshVerts [v]);
-						verts [ v + i * meshVerts.Length ] = vTransform;
+						verts [ v + i * meshVerts.Length ] = matrix.MultiplyPoint3x4 (meshVerts [v]);
 					}
 					
 					// Written for every particle: a slot may still hold the normals of a rotated
 					// particle that used it before.
 					if (calcNormalsAndTans) {
 						for (int normIdx = 0; normIdx < meshNorms.Length; normIdx++) {
-							Vector3 nTransform = normMat.MultiplyPoint3x4 (meshNorms [normIdx]);
-							norms [ normIdx + i * meshNorms.Length ] = nTransform;
+							norms [ normIdx + i * meshNorms.Length ] = normMat.MultiplyPoint3x4 (meshNorms [normIdx]);
 						}
 						
 						for (int tanIdx = 0; tanIdx < meshTans.Length; tanIdx++) {
-							nx3.x = meshTans [tanIdx].x;
-							nx3.y = meshTans [tanIdx].y;
-							nx3.z = meshTans [tanIdx].z;					
-							Vector3 tTransform = normMat.MultiplyPoint3x4 (nx3);
-							nx4.x = tTransform.x;
-							nx4.y = tTransform.y;
-							nx4.z = tTransform.z;
-							nx4.w = meshTans [tanIdx].w;
-							tans [ tanIdx + i * meshTans.Length ] = nx4;
+							tangentXYZ.x = meshTans [tanIdx].x;
+							tangentXYZ.y = meshTans [tanIdx].y;
+							tangentXYZ.z = meshTans [tanIdx].z;					
+							Vector3 tTransform = normMat.MultiplyPoint3x4 (tangentXYZ);
+							rotatedTangent.x = tTransform.x;
+							rotatedTangent.y = tTransform.y;
+							rotatedTangent.z = tTransform.z;
+							rotatedTangent.w = meshTans [tanIdx].w;
+							tans [ tanIdx + i * meshTans.Length ] = rotatedTangent;
 						}
 					}
 				}
@@ -306,18 +304,18 @@ public class MeshParticleRendererMT : MonoBehaviour
 		Color[] mCols = particleMesh.colors;
 		Vector2[] mUvs = particleMesh.uv;
 		int[] mTris = particleMesh.triangles;
-		bool hasNorms = meshNorms.Length > 0 ? true : false;
-		bool hasTans = meshTans.Length > 0 ? true : false;
+		bool hasNorms = meshNorms.Length > 0;
+		bool hasTans = meshTans.Length > 0;
 		// A mesh is limited to 65000 vertices here; example: a 24-vertex mesh allows 2708
 		// particles.
-		int minVertStep = Mathf.FloorToInt (65000.0f / ((float)meshVerts.Length));
+		int maxParticlesByVertexLimit = Mathf.FloorToInt (65000.0f / meshVerts.Length);
 		// Alive particles can reach maxEnergy * maxEmission (lifetime times rate); example: 5 s *
 		// 10/s gives 50.
-		maxParticles = Mathf.Min (Mathf.CeilToInt (emit.maxEnergy * emit.maxEmission), minVertStep);
+		maxParticles = Mathf.Min (Mathf.CeilToInt (emit.maxEnergy * emit.maxEmission), maxParticlesByVertexLimit);
 		
-		if (maxParticles == minVertStep) {
+		if (maxParticles == maxParticlesByVertexLimit) {
 			// When capped, emission is lowered so the emitter cannot outgrow the buffers.
-			emit.maxEmission = Mathf.Floor ((minVertStep - 1) / emit.maxEnergy);
+			emit.maxEmission = Mathf.Floor ((maxParticlesByVertexLimit - 1) / emit.maxEnergy);
 			
 			if (emit.minEmission > emit.maxEmission) {
 				emit.minEmission = emit.maxEmission;

@@ -13,6 +13,6 @@ public class ParticleController : MonoBehaviour
     public virtual void StartEmit(int n)
     {
         // Any positive n turns every emitter on; zero or negative turns all off.
-        foreach (var particle in particlesToControlTab) particle.emit = n > 0 ? true : false;
+        foreach (var emitter in particlesToControlTab) emitter.emit = n > 0;
     }
 }

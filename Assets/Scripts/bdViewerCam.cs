@@ -15,7 +15,7 @@ public class bdViewerCam : MonoBehaviour
     public Texture2D next;
 
     public int[] pagesBreak;
-    private int[] pagesFaded;
+    private int[] pagesShown;
     /// <summary>
     /// Starts at -1 so the call in Start moves the camera to "wp0".
     /// </summary>
@@ -29,13 +29,13 @@ public class bdViewerCam : MonoBehaviour
         goToStep(currentStep);
 
         // One entry per breakpoint; only the first page starts visible (1), the rest fade out (0).
-        pagesFaded = new int[pagesBreak.Length];
+        pagesShown = new int[pagesBreak.Length];
         for (int i = 0; i < pagesBreak.Length; i++)
         {
             if (i==0)
-                pagesFaded[i] = 1;
+                pagesShown[i] = 1;
             else
-                pagesFaded[i] = 0;
+                pagesShown[i] = 0;
         }
         // Language codes: 0 en, 1 fr, 2 de, 3 it, 4 es. Any other value leaves the textures
         // already on the page objects.
@@ -80,7 +80,7 @@ public class bdViewerCam : MonoBehaviour
         // rate.
         for (int i = 0; i < pagesBreak.Length; i++)
         {
-            if (pagesFaded[i] == 0)
+            if (pagesShown[i] == 0)
                 fadePage(i, 0);
             else
                 fadePage(i, 1);
@@ -131,10 +131,10 @@ public class bdViewerCam : MonoBehaviour
         {
             if (currentStep == breakpoint)
             {
-                // Needs pagesFaded to have an entry at currentPage+1, so the number of breakpoint
+                // Needs pagesShown to have an entry at currentPage+1, so the number of breakpoint
                 // hits must stay below pagesBreak.Length.
-                pagesFaded[currentPage] = 0;
-                pagesFaded[currentPage+1] = 1;
+                pagesShown[currentPage] = 0;
+                pagesShown[currentPage+1] = 1;
                 currentPage++;
             }
         }

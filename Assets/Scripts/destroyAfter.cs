@@ -5,16 +5,16 @@ using UnityEngine;
 /// </summary>
 public class destroyAfter : MonoBehaviour {
     public float timeBeforeDestruct = 0.5f;
-    private float timer;
+    private float startTime;
 
 	// Use this for initialization
 	void Start () {
-        timer = Time.time;
+        startTime = Time.time;
 	}
 	
 	// Update is called once per frame
 	void Update () {
-        if (Time.time - timer > timeBeforeDestruct)
+        if (Time.time - startTime > timeBeforeDestruct)
             Destroy(gameObject);
 	}
 }
