@@ -343,7 +343,7 @@ public static class Scenes
 		bosstextures skins = body.AddComponent<bosstextures>();
 		skins.textures = new Texture2D[8];
 		art(skins);
-		MonoBehaviour b = (MonoBehaviour)body.AddComponent(script);
+		Component b = body.AddComponent(script);
 		set(b, "hitsToDestroy", 3);
 		set(b, "speed", 2f);
 		set(b, "lazzers", lazzers);

@@ -194,7 +194,7 @@ public class BossTests
 		Hit(run, Find("boss8-phase1(Clone)"), Vector3.zero);
 		Assert.Equal(2, Manager.finalBossPhase);
 		Assert.Equal(0, Manager.getCurrentLevel().grid[121, 14]);
-		Assert.Equal(4, ((GameObject[])GameObject.FindGameObjectsWithTag("boss")).Length - 2);
+		Assert.Equal(4, GameObject.FindGameObjectsWithTag("boss").Length - 2);
 		foreach (GameObject b in GameObject.FindGameObjectsWithTag("boss"))
 			if (!b.GetComponent<boss8>().dead)
 				Hit(run, b.transform, Vector3.zero);

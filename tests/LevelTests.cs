@@ -114,7 +114,7 @@ public class LevelTests
 		int air = 0;
 		for (int x = 2; x <= 10; x++)
 			air += Manager.getCurrentLevel().grid[x, 8] == 0 ? 1 : 0;
-		Assert.Equal(9 - ListBlocks(8), air);
+		Assert.Equal(9 - BlocksToWinInRow(8), air);
 		run.Do("seconds 20");
 		Assert.InRange(ball.transform.position.x, 0.5f, 11.5f);
 		Assert.InRange(ball.transform.position.z, 0.5f, 9.5f);
@@ -128,7 +128,7 @@ public class LevelTests
 		}
 	}
 
-	static int ListBlocks(int row)
+	static int BlocksToWinInRow(int row)
 	{
 		int n = 0;
 		foreach (Transform t in GameObject.Find("BlocksToWin").transform)

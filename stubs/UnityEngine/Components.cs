@@ -234,8 +234,8 @@ namespace UnityEngine
 	/// <summary>Play and PlayOneShot report the clip; a played clip plays for its length, or until Pause or Stop when looping, or until another clip is set.</summary>
 	public class AudioSource : Behaviour
 	{
-		AudioClip source;
-		public AudioClip clip { get { return source; } set { playing &= value == source; source = value; } }
+		AudioClip currentClip;
+		public AudioClip clip { get { return currentClip; } set { playing &= value == currentClip; currentClip = value; } }
 		public float volume = 1, time;
 		public bool loop;
 		[NonSerialized] bool playing;

@@ -196,10 +196,10 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return all.ContainsKey(key); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int value) { object v; return all.TryGetValue(key, out v) && v is int ? (int)v : value; }
+		public static int GetInt(string key, int defaultValue) { object v; return all.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static float GetFloat(string key) { object v; return all.TryGetValue(key, out v) && v is float ? (float)v : 0; }
 		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string value) { object v; return all.TryGetValue(key, out v) && v is string ? (string)v : value; }
+		public static string GetString(string key, string defaultValue) { object v; return all.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static void SetInt(string key, int value) { set(key, value); }
 		public static void SetFloat(string key, float value) { set(key, value); }
 		public static void SetString(string key, string value) { set(key, value); }
