@@ -73,7 +73,7 @@ public class BossTests
 		Transform boss = Find("W2Boss(Clone)");
 		run.Do("seconds 3");
 		Hit(run, boss, boss.rotation * Vector3.forward * 0.6f);
-		Assert.Equal(0, (int)typeof(boss2).GetField("hitByBall", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<boss2>("W2Boss(Clone)")));
+		Assert.Equal(0, (int)Run.Field(Run.Get<boss2>("W2Boss(Clone)"), "hitByBall"));
 		Find("W1B3(Clone)").position = boss.position - boss.rotation * Vector3.forward * 0.6f;
 		run.Do("frames 2\nseconds 2");
 		Assert.Contains("animation degats on Boss", run.log.ToString());
@@ -83,8 +83,7 @@ public class BossTests
 		int shots = Shots(run);
 		Assert.True(shots > 0);
 		Assert.Equal(9 - shots, Manager.playerLives);
-		System.Reflection.FieldInfo shooting = typeof(boss2).GetField("shooting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		for (int i = 0; i < 300 && !(bool)shooting.GetValue(Run.Get<boss2>("W2Boss(Clone)")); i++)
+		for (int i = 0; i < 300 && !(bool)Run.Field(Run.Get<boss2>("W2Boss(Clone)"), "shooting"); i++)
 			run.Do("frames 1");
 		Find("Player").position = boss.position - boss.rotation * Vector3.forward * 4;
 		run.Do("seconds 2");

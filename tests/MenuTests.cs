@@ -59,10 +59,10 @@ public class MenuTests
 		Assert.Same(Run.Get<Texts>("Texts-FR"), Run.Manager.texts);
 		Assert.Contains("label \"Jouer\"", run.Screen);
 		Assert.Equal(1, PlayerData.language);
-		Assert.Same(Run.Get<Texts>("Texts-FR"), typeof(TutoManager).GetField("texts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<TutoManager>("TutoManager")));
+		Assert.Same(Run.Get<Texts>("Texts-FR"), Run.Field(Run.Get<TutoManager>("TutoManager"), "texts"));
 		run.Do("click 50 680\nclick 50 680\nclick 50 680");
 		Assert.Contains("label \"Jugar\"", run.Screen);
-		Assert.Same(Run.Get<Texts>("Texts-ES"), typeof(TutoManager).GetField("texts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Run.Get<TutoManager>("TutoManager")));
+		Assert.Same(Run.Get<Texts>("Texts-ES"), Run.Field(Run.Get<TutoManager>("TutoManager"), "texts"));
 		run.Do("click 50 680");
 		Assert.Equal(0, PlayerData.language);
 		Assert.Contains("texture flags0", run.Screen);

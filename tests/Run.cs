@@ -49,6 +49,8 @@ public class Run
 	}
 
 	public static T Get<T>(string name) where T : Component { return Engine.find(name).GetComponent<T>(); }
+	/// <summary>A private field of a script, read as the scene holds it.</summary>
+	public static object Field(Component c, string name) { return c.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c); }
 	public static levelManager Manager { get { return Get<levelManager>("levelManager"); } }
 	public string Screen { get { return Do("screen"); } }
 
